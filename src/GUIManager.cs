@@ -102,7 +102,7 @@ public class GUIManager : MonoBehaviour
 
     public void DeselectAll() => EventSystem.current.SetSelectedGameObject(null);
 
-    public void FadeScreen(bool fadeToBlack, float duration, System.Action onComplete = null) 
+    public void FadeScreen(bool fadeToBlack, float duration = 1, System.Action onComplete = null) 
     {
         float from = fadeToBlack ? 0f : 1;
         float to = fadeToBlack ? 1f : 0;

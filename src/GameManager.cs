@@ -160,7 +160,7 @@ public class GameManager : MonoBehaviour
             LeanTween.cancel(UI.vignetteView.neilBackgroundImage.gameObject);
             UI.vignetteView.neilBackgroundImage.gameObject.SetActive(false);
             UI.vignetteView.neilBackgroundImage.rectTransform.position = inkManager.neilBasePosition;
-            UI.OpenCredits(); // credits
+            UI.OpenCredits(false); // credits
             UI.FadeScreen(false);
             return;
         }

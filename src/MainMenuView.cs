@@ -35,6 +35,7 @@ public class MainMenuView : UIView
         beginLabel.UpdateLang();
 
         coloredLayer.gameObject.SetActive(false);
+        CheckUnlockChapterSelection();
 
         if (shouldPlayMusic)
         {

@@ -1730,7 +1730,7 @@ public class ParcManager : MonoBehaviour
 
         for (int i = 0; i < debrisInstances.Count; i++)
         {
-            if (debrisInstances[i].data.type == DebrisData.Type.MALUS)
+            if (debrisInstances[i].data.type == DebrisType.DECHET)
             {
                 satisfactionModifier += debrisInstances[i].data.satisfactionValue;
             }

@@ -1758,7 +1758,7 @@ public class ParcUIManager : MonoBehaviour
         AudioManager.Instance.PlaySound(AudioManager.Instance.PickRandomSound(ParcManager.Instance.clicUISounds));
     }
 
-    public void ShowUnlockWindow(AttractionData attraction, DecoData deco)
+    public void ShowUnlockWindow(AttractionData attraction, DecoData deco = null)
     {
         canSkipUnlock = false;
 

@@ -87,7 +87,7 @@ public class SplashScreenView : UIView
                 panels[currentPanel - 1].gameObject.SetActive(false);
             }
 
-            if (( panels[currentPanel].onlyShowOnFirstLaunch && OptionMenu.Instance.gameData.configInit ) || ( panels[currentPanel].onlyShowUntoggled && OptionMenu.Instance.gameData.dontshowreminder ) || ( panels[currentPanel].fullscreenOnly && OptionMenu.Instance.gameData.fullscreen ) || (panels[currentPanel].isDalledorPanel && OptionMenu.Instance.baseSettings.hideDalledor))
+            if (( panels[currentPanel].onlyShowOnFirstLaunch && OptionMenu.Instance.gameData.configInit ) || ( panels[currentPanel].onlyShowUntoggled && OptionMenu.Instance.gameData.dontshowreminder ) || ( panels[currentPanel].fullscreenOnly && OptionMenu.Instance.gameData.fullscreen ) || (panels[currentPanel].isArtePanel && OptionMenu.Instance.baseSettings.hideArte))
             {
                 TryShowNextPanel();
             }
