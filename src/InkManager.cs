@@ -828,7 +828,7 @@ public class InkManager : MonoBehaviour
                     AudioManager.Instance.PlayAdditionalAmbiant(ambiantID, GameManager.Instance.currentSceneData.ambientSounds[soundID]);
                     if (param.Length >= 4 && param[3] == "fade")
                     {
-                        AudioManager.Instance.FadeIn(AudioManager.Instance.AmbiantSource);
+                        AudioManager.Instance.FadeIn(AudioManager.Instance.AdditionalAmbiantSources[ambiantID]);
                     }
                     break;
                 case "stopadditionalambiant":

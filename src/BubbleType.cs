@@ -1,0 +1,7 @@
+public enum BubbleType
+{
+    DIALOG,
+    DESCRIPTION,
+    CHOICE,
+    LOCK
+}

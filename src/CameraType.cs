@@ -1,0 +1,6 @@
+public enum CameraType
+{
+    FOLLOW_CURSOR,
+    LOOK_TARGET,
+    FIXED
+}

@@ -1,0 +1,18 @@
+// Stand-in for Unity's Animation module (Animator, RuntimeAnimatorController); Unity is not rebuilt here.
+// Nothing animates: the Animator keeps its controller and parameters.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class RuntimeAnimatorController : Object { }
+
+    public class Animator : Behaviour
+    {
+        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+
+        public RuntimeAnimatorController runtimeAnimatorController;
+
+        public void SetBool(string name, bool value) { bools[name] = value; }
+        public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
+    }
+}

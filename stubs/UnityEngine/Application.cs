@@ -1,0 +1,46 @@
+// Stand-in for UnityEngine's Debug, Application, Screen and Cursor (Unity is not rebuilt here).
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Debug
+    {
+        public static void Log(object message) { if (Engine.printLogs) Engine.Log(message?.ToString() ?? "Null"); }
+        public static void Log(object message, Object context) { Log(message); }
+        public static void LogWarning(object message) { if (Engine.printLogs) Engine.Log("Warning: " + (message?.ToString() ?? "Null")); }
+        public static void LogWarning(object message, Object context) { LogWarning(message); }
+        public static void LogError(object message) { Engine.Log("Error: " + (message?.ToString() ?? "Null")); }
+        public static void LogError(object message, Object context) { LogError(message); }
+        public static void LogException(Exception exception) { Engine.Log("Exception: " + exception); }
+    }
+
+    public static class Application
+    {
+        public static string persistentDataPath { get; set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".orcoparc");
+        public static string dataPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "Assets");
+        public static void Quit() { Engine.quitRequested = true; }
+        public static void OpenURL(string url) { Engine.Log("OpenURL: " + url); }
+    }
+
+    public static class Screen
+    {
+        public static int width { get; private set; } = 1920;
+        public static int height { get; private set; } = 1080;
+        public static bool fullScreen { get; set; } = true;
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            Screen.width = width;
+            Screen.height = height;
+            fullScreen = fullscreen;
+        }
+    }
+
+    public enum CursorLockMode { None = 0, Locked = 1, Confined = 2 }
+
+    public static class Cursor
+    {
+        public static bool visible { get; set; } = true;
+        public static CursorLockMode lockState { get; set; }
+    }
+}
