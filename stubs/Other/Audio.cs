@@ -29,13 +29,10 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public float pitch = 1f;
         public bool loop;
-        public bool mute;
 
-        // For the host's look: the last clip given to PlayOneShot, and when (dspTime).
+        // For the host's look: the last clip given to PlayOneShot.
         [System.NonSerialized] public AudioClip lastOneShot;
-        [System.NonSerialized] public double lastOneShotTime;
 
         bool playing;
         AudioClip playingClip;
@@ -62,8 +59,7 @@ namespace UnityEngine
         {
             if (clip == null) return;
             lastOneShot = clip;
-            lastOneShotTime = AudioSettings.dspTime;
-            oneShots.Add(new KeyValuePair<AudioClip, double>(clip, lastOneShotTime));
+            oneShots.Add(new KeyValuePair<AudioClip, double>(clip, AudioSettings.dspTime));
         }
 
         // A scheduled clip counts as playing before it starts, as in Unity.
@@ -73,23 +69,10 @@ namespace UnityEngine
             {
                 if (!enabled || gameObject == null || !gameObject.activeInHierarchy) return false;
                 double now = AudioSettings.dspTime;
-                if (playing && !(loop) && now - startTime >= playingClip.length) playing = false;
+                if (playing && !loop && now - startTime >= playingClip.length) playing = false;
                 oneShots.RemoveAll(s => now - s.Value >= s.Key.length);
                 return playing || oneShots.Count > 0;
             }
-        }
-
-        // Seconds into the clip that plays (0 when not playing).
-        public float time
-        {
-            get
-            {
-                if (!isPlaying || !playing) return 0f;
-                double t = AudioSettings.dspTime - startTime;
-                if (t < 0) return 0f;
-                return loop && playingClip.length > 0 ? (float)(t % playingClip.length) : (float)t;
-            }
-            set { if (playing) startTime = AudioSettings.dspTime - value; }
         }
     }
 }

@@ -50,12 +50,10 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public Texture2D texture { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height) };
+            return new Sprite { rect = rect };
         }
     }
 
@@ -76,7 +74,6 @@ namespace UnityEngine
         }
 
         public void SetInt(string name, int value) { props[name] = value; }
-        public int GetInt(string name) { return props.TryGetValue(name, out var v) && v is int i ? i : 0; }
 
         internal override Object CloneAsset()
         {

@@ -47,7 +47,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get { return Engine.frameStep; } }
         public static float time { get { return (float)timeD; } }
         public static float unscaledTime { get { return (float)unscaledD; } }
-        public static float realtimeSinceStartup { get { return (float)realtimeD; } }
 
         internal static void Advance()
         {

@@ -14,9 +14,6 @@ namespace UnityEngine
         internal bool activeSelfFlag = true;
         Transform tr;
 
-        public string tag = "Untagged";
-        public int layer;
-
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false, true) { }
         public GameObject(string name, params Type[] components) : this(name, components.Contains(typeof(RectTransform)), true)
@@ -56,8 +53,6 @@ namespace UnityEngine
             if (was == now) return;
             if (now) Lifecycle.ActivateTree(this); else Lifecycle.DeactivateTree(this);
         }
-
-        public bool CompareTag(string t) { return tag == t; }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
@@ -154,8 +149,6 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return go; } }
         public Transform transform { get { return go?.transform; } }
-        public string tag { get { return go.tag; } set { go.tag = value; } }
-        public bool CompareTag(string t) { return go.CompareTag(t); }
 
         public T GetComponent<T>() { return go.GetComponent<T>(); }
         public Component GetComponent(Type type) { return go.GetComponent(type); }

@@ -56,7 +56,6 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) { return HostInput.keysDown.Contains(key); }
         public static bool GetMouseButtonDown(int button) { return HostInput.mouseDown[button]; }
         public static bool GetMouseButtonUp(int button) { return HostInput.mouseUp[button]; }
-        public static bool GetMouseButton(int button) { return HostInput.mouseHeld[button]; }
         public static float GetAxis(string axisName) { return GetAxisRaw(axisName); }
         public static float GetAxisRaw(string axisName)
         {

@@ -23,16 +23,12 @@ namespace UnityEngine
         }
 
         public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }
-        public static object FromJson(string json, Type type)
+        static object FromJson(string json, Type type)
         {
             if (string.IsNullOrEmpty(json)) return null;
             var obj = Activator.CreateInstance(type, true);
             Fill(obj, type, JsonNode.Parse(json) as JsonObject);
             return obj;
-        }
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            Fill(objectToOverwrite, objectToOverwrite.GetType(), JsonNode.Parse(json) as JsonObject);
         }
 
         static IEnumerable<FieldInfo> Fields(Type type) { return Cloner.SerializedFields(type, false); }
@@ -75,7 +71,7 @@ namespace UnityEngine
             else if (typeof(Object).IsAssignableFrom(t))
             {
                 w.WriteStartObject();
-                w.WriteNumber("instanceID", v is Object o && o ? o.GetInstanceID() : 0);
+                w.WriteNumber("instanceID", v is Object o && o ? o.instanceId : 0);
                 w.WriteEndObject();
             }
             else if (ElementType(t) is Type et)

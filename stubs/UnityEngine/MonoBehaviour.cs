@@ -61,7 +61,6 @@ namespace UnityEngine
         }
         public void CancelInvoke() { Lifecycle.invokes.RemoveAll(e => e.owner == (object)this); }
         public void CancelInvoke(string methodName) { Lifecycle.invokes.RemoveAll(e => e.owner == (object)this && e.name == methodName); }
-        public bool IsInvoking(string methodName) { return Lifecycle.invokes.Exists(e => e.owner == (object)this && e.name == methodName); }
     }
 
     public class YieldInstruction { }
@@ -111,24 +110,6 @@ namespace UnityEngine
         public override void Reset() { until = -1; }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return !predicate(); } }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
-    }
-
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
-        public bool allowSceneActivation { get; set; } = true;
-    }
+    // Scenes load and unload at once here: the operation is already done.
+    public class AsyncOperation : YieldInstruction { }
 }

@@ -20,8 +20,6 @@ namespace UnityEngine
             set { if (this is Component c && c.go != null) c.go.objName = value; else objName = value; }
         }
 
-        public int GetInstanceID() { return instanceId; }
-
         internal static bool IsNull(Object o) { return (object)o == null || o.isDestroyed; }
 
         public static bool operator ==(Object a, Object b)
@@ -104,8 +102,6 @@ namespace UnityEngine
         {
             var go = new GameObject(src.objName, src.transform is RectTransform, true);
             go.activeSelfFlag = src.activeSelfFlag;
-            go.tag = src.tag;
-            go.layer = src.layer;
             map[src] = go;
             map[src.transform] = go.transform;
             src.transform.CopyLocalTo(go.transform);
