@@ -1,0 +1,47 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+// Runs the host as a player would: a fresh process, typed commands on its standard input, its output read back.
+public static class HostRun
+{
+    public static string NewSave()
+    {
+        var dir = Path.Combine(Path.GetTempPath(), "orco-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    public static string Play(string save, string commands, params string[] args)
+    {
+        var host = typeof(SceneKit).Assembly.Location;
+        var psi = new ProcessStartInfo("dotnet")
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            UseShellExecute = false,
+        };
+        psi.ArgumentList.Add(host);
+        psi.ArgumentList.Add("--save");
+        psi.ArgumentList.Add(save);
+        psi.ArgumentList.Add("--seed");
+        psi.ArgumentList.Add("1");
+        foreach (var a in args)
+            psi.ArgumentList.Add(a);
+        using var p = Process.Start(psi);
+        var err = p.StandardError.ReadToEndAsync();
+        p.StandardInput.Write(commands.Replace("\r", "") + "\nquit\n");
+        p.StandardInput.Close();
+        var output = p.StandardOutput.ReadToEnd();
+        p.WaitForExit();
+        return output + err.Result;
+    }
+
+    // The part of a transcript after the last command that starts with prefix.
+    public static string After(string output, string command)
+    {
+        int i = output.LastIndexOf("> " + command, StringComparison.Ordinal);
+        return i < 0 ? "" : output.Substring(i);
+    }
+}
