@@ -38,10 +38,16 @@ public static class HostRun
         return output + err.Result;
     }
 
-    // The part of a transcript after the last command that starts with prefix.
-    public static string After(string output, string command)
+    // What each `look` printed, in order.
+    public static string[] Looks(string output)
     {
-        int i = output.LastIndexOf("> " + command, StringComparison.Ordinal);
-        return i < 0 ? "" : output.Substring(i);
+        var parts = output.Split("> look\n");
+        var res = new string[parts.Length - 1];
+        for (int i = 1; i < parts.Length; i++)
+        {
+            int end = parts[i].IndexOf("\n> ", StringComparison.Ordinal);
+            res[i - 1] = end < 0 ? parts[i] : parts[i].Substring(0, end);
+        }
+        return res;
     }
 }
