@@ -28,7 +28,7 @@ public static class Chapters
     {
         var list = new List<SceneData>
         {
-            Scene(0, "chapter0_tutorial.ink", new[] { "Tim", "Vicky" }, unlocks: new[] { 2 }),
+            Scene(0, "chapter0_tutorial.ink", new[] { "Tim", "Vicky" }, unlocks: new[] { 2, 3 }),
             Scene(1, "chapter1_school.ink", new[] { "Tim", "Augustin" }, unlocks: new[] { 4 }),
             Scene(2, "chapter2_localized.ink", new[] { "Tim", "Vicky" }, unlocks: new[] { 5 }, localized: true),
             Scene(3, "chapter3_rope.ink", new[] { "Neil", "Tim" }, unlocks: new[] { 7 }),
@@ -57,7 +57,7 @@ public static class Chapters
     {
         return new[]
         {
-            Scene(0, "chapter0_tutorial.ink", new[] { "Tim", "Vicky" }, unlocks: new[] { 2 }),
+            Scene(0, "chapter0_tutorial.ink", new[] { "Tim", "Vicky" }, unlocks: new[] { 2, 3 }),
             Scene(1, "chapter1_school.ink", new[] { "Tim", "Augustin" }, unlocks: new[] { 4 }),
             Scene(2, "chapter2_localized.ink", new[] { "Tim", "Vicky" }, unlocks: new[] { 5 }, localized: true),
             Scene(3, "chapter3_rope.ink", new[] { "Neil", "Tim" }, unlocks: new[] { 7 }),

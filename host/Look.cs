@@ -46,6 +46,7 @@ public static class Look
             sb.Append(" | ambience: ").Append(amb.Count == 0 ? "none" : string.Join(", ", amb));
             if (am.parcIntroSource != null && am.parcIntroSource.isPlaying) sb.Append(" | park intro: ").Append(Source(am.parcIntroSource));
             if (am.parcLoopSource != null && am.parcLoopSource.isPlaying) sb.Append(" | park music: ").Append(Source(am.parcLoopSource));
+            if (am.SoundSource != null) sb.Append(" | effects vol ").Append(am.SoundSource.volume.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture));
             sb.AppendLine();
         }
 
@@ -131,6 +132,10 @@ public static class Look
         var image = go.GetComponent<Image>();
         if (image != null && image.enabled && image.sprite != null)
             sb.Append("  image ").Append(Scan.BaseName(go)).Append(": ").Append(image.sprite.name).AppendLine();
+        // A scroll view taller than its window: how far down it is (0% top, 100% bottom).
+        var scroll = go.GetComponent<ScrollRect>();
+        if (scroll != null && scroll.content != null && scroll.viewport != null && scroll.content.rect.height > scroll.viewport.rect.height)
+            sb.Append("  scroll ").Append(Scan.BaseName(go)).Append(": ").Append(((1 - scroll.verticalNormalizedPosition) * 100).ToString("0.0", System.Globalization.CultureInfo.InvariantCulture)).AppendLine("%");
 
         for (int i = 0; i < t.childCount; i++)
             Items(t.GetChild(i), sb, true);

@@ -773,10 +773,25 @@ public static class MainScene
         cmd.SetActive(false);
         v.commandWindow = cmd;
 
+        // The auto speed preview: shown while the pointer is on the speed slot, and again after each click on it.
         var preview = SceneKit.Add<AutoSpeedPreview>(t, "autoSpeedPreview");
-        Label(preview.transform, "previewText", "AutoSpeedPreviewText");
+        preview.label = SceneKit.Text(preview.transform, "previewText");
+        preview.textKey = "AutoSpeedPreviewText";
+        UsedKeys.Add(preview.textKey);
         preview.gameObject.SetActive(false);
         v.autoSpeedPreview = preview;
+        foreach (OptionMenuSlot s in all)
+            if (s.type == OptionList.TEXTSPEED)
+            {
+                s.SlotButton.onClick.AddListener(preview.Show);
+                var trigger = s.gameObject.AddComponent<EventTrigger>();
+                var enter = new EventTrigger.Entry { eventID = EventTriggerType.PointerEnter };
+                enter.callback.AddListener(_ => preview.Show());
+                var exit = new EventTrigger.Entry { eventID = EventTriggerType.PointerExit };
+                exit.callback.AddListener(_ => preview.Hide());
+                trigger.triggers.Add(enter);
+                trigger.triggers.Add(exit);
+            }
 
         var close = LocButton(t, "closeButton", v.Close, "ButtonBack");
         Underline(close);

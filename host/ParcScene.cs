@@ -493,7 +493,7 @@ public static class ParcSceneBuilder
         cm.maxPosition = new Vector2(20, 22);
         cm.ScrollSpeed = 10f;
         cm.gamepadScrollSpeed = 10f;
-        cm.camDistance = new Vector2(11f, 6f);
+        cm.camDistance = new Vector2(13.5f, 7f); // the view scrolls when the cursor is in the screen's outer band (about 90 px)
         cm.lookTargetSpeed = 14f;
         cm.tween = AnimationCurve.Linear(0f, 1f, 1f, 1f);
         var asset = ScriptableObject.CreateInstance<InputActionAsset>();
@@ -664,6 +664,13 @@ public static class ParcSceneBuilder
             if (ui.tutoCamArrow.gameObject.activeInHierarchy) arrows.Add("camera (bring the view south)");
             if (ui.tutoWarningArrow.gameObject.activeInHierarchy) arrows.Add("triggerWarningButton");
             if (arrows.Count > 0) sb.Append("  tutorial arrow on: ").AppendLine(string.Join(", ", arrows));
+            if (ui.unlockUIRoot.gameObject.activeInHierarchy)
+                sb.Append("  unlock window: ").Append(ui.unlockTitleLabel.text).Append(' ').Append(ui.unlockNameLabel.text)
+                  .AppendLine(ui.canSkipUnlock ? " (a click closes it)" : "");
+            if (ui.focusUI.gameObject.activeInHierarchy)
+                sb.Append("  focus window: ").Append(ui.focusNameLabel.text).Append(" (memory: ").Append(ui.focusMemoryLabel.text).AppendLine(")");
+            if (ui.memoryUI.gameObject.activeInHierarchy)
+                sb.Append("  memory screen: ").AppendLine(ui.memoryName.text);
             if (ui.visitorBubble.gameObject.activeInHierarchy)
                 sb.Append("  bubble: \"").Append(OneLine(ui.visitorBubbleText.text)).AppendLine("\"");
             if (ui.cursorPreview.gameObject.activeInHierarchy && ui.cursorPreview.sprite != null)
@@ -685,7 +692,7 @@ public static class ParcSceneBuilder
         {
             if (s == null) continue;
             if (!s.gameObject.activeInHierarchy) { hidden++; continue; }
-            shown.Append("    ").Append(s.name).Append(' ').Append(V(s.transform.position)).Append(": ");
+            shown.Append("    ").Append(s.name).Append(' ').Append(V(s.transform.position)).Append(Off(s.transform.position)).Append(": ");
             if (s.currentAttraction != null)
             {
                 shown.Append(Localization_Manager.Get_Text(s.currentAttraction.nameKey))
@@ -708,7 +715,7 @@ public static class ParcSceneBuilder
             bool visible = d.currentDeco != null || d._sRenderer.enabled;
             if (!visible) continue;
             decoShown++;
-            decos.Append("    ").Append(d.name).Append(' ').Append(V(d.transform.position)).Append(": ")
+            decos.Append("    ").Append(d.name).Append(' ').Append(V(d.transform.position)).Append(Off(d.transform.position)).Append(": ")
                  .Append(d.currentDeco != null ? Localization_Manager.Get_Text(d.currentDeco.nameKey) + " (" + d.currentDeco.rarity + ")" : "free")
                  .AppendLine();
         }
@@ -725,7 +732,7 @@ public static class ParcSceneBuilder
             sb.AppendLine("  beach:");
             foreach (InteractiveObject io in pm.debrisInstances)
                 if (io != null && io.gameObject.activeInHierarchy)
-                    sb.Append("    ").Append(io.name).Append(' ').Append(V(io.transform.position)).Append(": ")
+                    sb.Append("    ").Append(io.name).Append(' ').Append(V(io.transform.position)).Append(Off(io.transform.position)).Append(": ")
                       .Append(DebrisText(io)).AppendLine();
         }
 
@@ -739,7 +746,7 @@ public static class ParcSceneBuilder
             sb.AppendLine("  events:");
             foreach (var e in events)
                 if (e.gameObject.activeInHierarchy && e.data != null)
-                    sb.Append("    ").Append(e.name).Append(' ').Append(V(e.transform.position)).Append(": ")
+                    sb.Append("    ").Append(e.name).Append(' ').Append(V(e.transform.position)).Append(Off(e.transform.position)).Append(": ")
                       .Append(DebrisText(e)).AppendLine();
         }
 
@@ -748,7 +755,7 @@ public static class ParcSceneBuilder
             sb.Append("  visitors:");
             foreach (Visitor v in pm.visitorInstances)
                 if (v != null && v.gameObject.activeInHierarchy)
-                    sb.Append(' ').Append(v.name).Append(' ').Append(V(v.transform.position)).Append(v.isTalking ? " talking" : "");
+                    sb.Append(' ').Append(v.name).Append(' ').Append(V(v.transform.position)).Append(Off(v.transform.position)).Append(v.isTalking ? " talking" : "");
             sb.AppendLine();
         }
     }
@@ -772,6 +779,15 @@ public static class ParcSceneBuilder
     static string V(Vector3 v)
     {
         return "(" + v.x.ToString("0.#", CultureInfo.InvariantCulture) + ", " + v.y.ToString("0.#", CultureInfo.InvariantCulture) + ")";
+    }
+
+    // " off screen" when the camera does not show that point (a `point` there would scroll the view first).
+    static string Off(Vector3 world)
+    {
+        var cm = ParcCameraManager.Instance;
+        if (cm == null || cm.cameraComponent == null) return "";
+        Vector3 p = cm.cameraComponent.WorldToScreenPoint(world);
+        return p.x < 0 || p.y < 0 || p.x > Screen.width || p.y > Screen.height ? " off screen" : "";
     }
 
     static string OneLine(string s)

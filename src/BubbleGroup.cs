@@ -69,20 +69,21 @@ public class BubbleGroup : MonoBehaviour
         }
     }
 
-    // Empile les bulles, centrées sur le groupe, dans l'ordre des enfants.
+    // Empile les bulles, centrées sur le groupe, dans l'ordre de la liste (pas celui des enfants : une bulle survolée
+    // passe devant les autres sans changer de place).
     public void Arrange()
     {
         List<RectTransform> children = new List<RectTransform>();
         List<float> heights = new List<float>();
         float total = 0f;
 
-        for (int i = 0; i < transform.childCount; i++)
+        foreach (TextBubble bubble in bubbles)
         {
-            RectTransform child = transform.GetChild(i) as RectTransform;
-            if (child == null || !child.gameObject.activeSelf || child.GetComponent<TextBubble>() == null)
+            if (bubble == null || !bubble.gameObject.activeSelf)
             {
                 continue;
             }
+            RectTransform child = (RectTransform)bubble.transform;
             float height = HeightOf(child);
             children.Add(child);
             heights.Add(height);

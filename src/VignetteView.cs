@@ -37,6 +37,8 @@ public class VignetteView : UIView
 
     private List<BubbleGroup> bubbleGroups = new List<BubbleGroup>();
     private List<TextBubble> shownBubbles = new List<TextBubble>();
+    // per character slot, the image shown before the last change
+    private Dictionary<int, int> previousImages = new Dictionary<int, int>();
     private Coroutine shakeRoutine;
     private Vector3 sceneRootBasePosition;
     private bool sceneRootBaseKnown = false;
@@ -198,6 +200,7 @@ public class VignetteView : UIView
 
         StopShake();
 
+        previousImages.Clear();
         for (int i = 0; i < characters.Length; i++)
         {
             LeanTween.cancel(characters[i].gameObject);
@@ -236,6 +239,7 @@ public class VignetteView : UIView
 
         Image image = characters[slot];
         bool changed = image.sprite != data.charaLayers[id];
+        previousImages[slot] = GameManager.Instance.characters_state[slot];
         GameManager.Instance.characters_state[slot] = id;
         image.sprite = data.charaLayers[id];
 
@@ -252,23 +256,16 @@ public class VignetteView : UIView
         }
     }
 
+    // Undoes the last change of the character's image (a choice's preview, shown while the choice is hovered):
+    // the image shown before fades back in.
     public void FadeOutCharacterImage(string characterName, float time)
     {
         int slot = GameManager.Instance.GetCurrentCharacterSlotID(characterName);
-        if (slot < 0 || slot >= characters.Length)
+        int previous;
+        if (previousImages.TryGetValue(slot, out previous))
         {
-            return;
-        }
-
-        Image image = characters[slot];
-        LeanTween.cancel(image.gameObject);
-        if (time > 0)
-        {
-            LeanTween.value(image.gameObject, (float a) => SetAlpha(image, a), image.color.a, 0f, time);
-        }
-        else
-        {
-            SetAlpha(image, 0f);
+            ChangeCharacterImage(characterName, previous, true, time);
+            previousImages.Remove(slot);
         }
     }
 
@@ -392,7 +389,7 @@ public class VignetteView : UIView
             {
                 // bubble flip : la nouvelle bulle prend la place de celle qui a été cliquée
                 BubbleGroup group = replaced.container;
-                int index = replaced.transform.GetSiblingIndex();
+                int index = group.bubbles.IndexOf(replaced);
                 group.Remove(replaced);
                 group.Add(bubble, index);
             }

@@ -7,5 +7,5 @@ Giovanni @ The excavators are here. # image_Giovanni_1
 Giovanni @ Nothing of the park will stay. # screenshake_1
 Giovanni @ Click when you are ready.
 # WaitForInput
-Giovanni @ There. The island is empty. # stopallsounds
+Giovanni @ There. The island is empty. # stopallsounds # stopmusic_fade
 -> END

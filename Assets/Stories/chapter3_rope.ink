@@ -9,5 +9,5 @@ Neil @ Grab it, quick! # beginQTE # specialposition # acaude
 * [Tim @ Let go @ lock @ position_1]
 * [Tim @ Scream @ lock @ position_2]
 - Neil @ Phew. You held on. # endQTE # endAcaude
-Neil @ Next time, bring gloves. # stopallsounds
+Neil @ Next time, bring gloves. # stopallsounds # stopmusic
 -> END

@@ -3,7 +3,8 @@
 
 == start ==
 # music_0
-Tim @ Heads or tails? # disablerepeat # beginMultipleSpeakers
+Tim @ Heads or tails? # disablerepeat
+# beginMultipleSpeakers
 * [Tim @ Heads!]
 * [Vicky @ Tails!]
 - # endMultipleSpeakers

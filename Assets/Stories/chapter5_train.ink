@@ -12,11 +12,11 @@ VAR PaolinaReply = ""
 Paolina @ The train leaves tonight. # image_Paolina_1
 Angelo @ Then tell me a story before it goes. # image_Angelo_1
 * [Paolina @ A story about a wall.]
-  ~ AngeloStory = "wall"
+  ~ AngeloStory = "It was about a wall."
   ~ ReasonForWall = "ReasonWall1"
   ~ Love = Love + 2
 * [Paolina @ A story about the sea.]
-  ~ AngeloStory = "sea"
+  ~ AngeloStory = "It was about the sea."
   ~ ReasonForWall = "ReasonWall2"
   ~ Love = Love + 1
 - Angelo @ I will remember it. # UpdateLove # RegisterAngeloStory # RegisterReason

@@ -9,11 +9,11 @@ VAR PaolinaReply = ""
 == start ==
 # GetVickyValue # GetReasonValue # GetAngeloStoryValue # GetPaolinaValue
 # music_0 # volumeMusic_50 # additionalambiant_0_1_fade
-Angelo @ The train is gone. Her last words were: {VickyLastLine} # hardfixVolumeMusic_80
-Angelo @ And she answered me: {PaolinaReply} # stopadditionalambiant_0_fade
-Angelo @ The story was about the {AngeloStory}. # additionalambiant_0_0
+Angelo @ The train is gone. I can still hear her: {VickyLastLine} # hardfixVolumeMusic_80
+Angelo @ And her answer: {PaolinaReply} # stopadditionalambiant_0_fade
+Angelo @ I keep the story she told me. {AngeloStory} # additionalambiant_0_0
 * [Angelo @ Go home.]
 * [Angelo @ Wait for the next train.]
 - The station empties. # stopadditionalambiant_0
-# stopallsounds
+# stopallsounds # stopmusic
 -> END
