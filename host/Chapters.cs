@@ -45,7 +45,7 @@ public static class Chapters
             Scene(14, "memory.ink", new[] { "Tim" }),
             Scene(15, "chapter15_poupou.ink", new[] { "Poupou" }),
             Scene(16, "memory.ink", new[] { "Tim" }),
-            Scene(17, "chapter17_prefinal.ink", new[] { "Giovanni" }, preFinal: true),
+            Scene(17, "chapter17_prefinal.ink", new[] { "Giovanni" }, unlocks: new[] { 18 }, preFinal: true),
             Scene(18, "chapter18_final.ink", new[] { "Neil" }, final: true),
         };
         return list.ToArray();

@@ -11,10 +11,27 @@ namespace UnityEngine.SceneManagement
         static readonly Dictionary<string, Func<GameObject>> builders = new Dictionary<string, Func<GameObject>>();
         static readonly Dictionary<string, GameObject> loaded = new Dictionary<string, GameObject>();
 
+        static readonly List<Action> pending = new List<Action>();
+
+        static SceneManager() { Engine.onFrame += LoadPending; }
+
         public static void RegisterBuilder(string sceneName, Func<GameObject> build) { builders[sceneName] = build; }
 
-        // Builds the scene (its root comes back inactive) and activates it, so that Awake/OnEnable see a wired scene.
+        // As in Unity, the scene is loaded at the end of the frame, not during the call.
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
+        {
+            pending.Add(() => Load(sceneName, mode));
+        }
+
+        static void LoadPending()
+        {
+            var loads = pending.ToArray();
+            pending.Clear();
+            foreach (var load in loads) load();
+        }
+
+        // Builds the scene (its root comes back inactive) and activates it, so that Awake/OnEnable see a wired scene.
+        static void Load(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
             if (!builders.TryGetValue(sceneName, out var build))
             {
