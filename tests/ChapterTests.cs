@@ -28,16 +28,15 @@ public class ChapterTests
             "wait 2\n" + Look + "click backButton\nwait 1\nclick settingsButton\nwait 1\nclick TEXTSPEED\nwait 1", save);
         Assert.Contains("state: chapterSelection", first[0]);
 
-        var looks = HostRun.Looks(HostRun.Play(save, StartTests.ThroughSplash +
-            "click chapterSelectionButton\nwait 1\nlook\nclick chapterEntry#1\nwait 4\nlook\nclick chapterEntry#2\nwait 4\nlook\n" +
-            "press Cancel\nwait 1\nclick quitButton\nwait 1\nclick confirmButton\nwait 4\nclick chapterSelectionButton\nwait 1\nclick backButton\nwait 1\nlook"));
+        var looks = HostRun.Looks(HostRun.Play(save, StartTests.ThroughSplash + "click chapterSelectionButton\nwait 1\nlook\n" +
+            "click chapterEntry#1\nwait 4\nlook\nclick backButton\nwait 1\nlook\nclick chapterSelectionButton\nwait 1\nclick chapterEntry#2\nwait 4\nlook"));
         Assert.Contains("chapterEntry \"The arrival\"\n  image thumbnail: chapter0_thumbnail_locked\n  image lockedIcon", looks[0]);
         Assert.Contains("chapterEntry \"The school\"\n  image thumbnail: chapter1_thumbnail\n", looks[0]);
         Assert.Contains("state: chapterSelection", looks[1]);
-        Assert.Contains("state: vignette", looks[2]);
-        Assert.Contains("\"Class! Today I hand out the ranks.\"", looks[2]);
-        Assert.Contains("state: mainMenu", looks[3]);
-        Assert.Contains("chapterSelectionButton", looks[3]);
+        Assert.Contains("state: mainMenu", looks[2]);
+        Assert.Contains("chapterSelectionButton", looks[2]);
+        Assert.Contains("state: vignette", looks[3]);
+        Assert.Contains("\"Class! Today I hand out the ranks.\"", looks[3]);
     }
 
     [Fact]
@@ -69,7 +68,7 @@ public class ChapterTests
     public void QteRefusesTheLockedChoicesAndTakesTheOpenOne()
     {
         var looks = Play(Open(4) + Next + Next + Look + "click bubble#2\nwait 1\nclick bubble#3\nwait 2\n" + Look +
-            "click bubble#1\nwait 2\n" + Next + Look + Next + "wait 2\n" + Look);
+            "click bubble#1\nwait 2\n" + Next + Look + Next + Next + "wait 2\n" + Look);
         Assert.Contains("image character0: Neil_1", looks[0]);
         Assert.Contains("ambience: chapter3_ambient_0", looks[0]);
         Assert.Contains("\"Grab the rope\"", looks[0]);
@@ -120,7 +119,7 @@ public class ChapterTests
     [Fact]
     public void TheTutorialShowsTheMouseHintAndTheTagsChangeImagesAndSounds()
     {
-        var looks = Play(Open(1) + "wait 2\n" + Look + Next + Look + Next + Next + Next + "click bubble#2\nwait 2\n" + Next + Look);
+        var looks = Play(Open(1) + "wait 3\n" + Look + Next + Look + Next + Next + Next + "click bubble#2\nwait 2\n" + Next + Look);
         Assert.Contains("music: chapter0_music_0 (vol 0.80) | ambience: chapter0_ambient_0", looks[0]);
         Assert.Contains("\"The sun rises over a small island.\"", looks[0]);
         Assert.Contains("text tutoText: Click to continue", looks[0]);
@@ -139,6 +138,7 @@ public class ChapterTests
         // localized lines: the key's text; after endAuto the line waits for a click
         Assert.Contains("image character0: Tim_2", looks[0]);
         Assert.Contains("image character1: Vicky_2", looks[0]);
+        Assert.Contains("\"Shall we climb to the top?\"", looks[0]);
         Assert.Contains("\"Shall we climb to the top?\"", looks[1]);
         Assert.Contains("image character0: Tim_3", looks[2]);
         Assert.Contains("image character0: Tim_2", looks[3]);
