@@ -110,6 +110,10 @@ public static class Look
             string label = LabelOf(t);
             sb.Append("  button ").Append(Scan.BaseName(go));
             if (label.Length > 0) sb.Append(" \"").Append(label).Append('"');
+            // A bubble: who says it (its tail points at that character), and a locked choice.
+            var bubble = go.GetComponent<TextBubble>();
+            if (bubble != null && bubble.characterData != null) sb.Append(" said by ").Append(bubble.characterData.Name);
+            if (bubble != null && bubble.locked) sb.Append(" (locked)");
             var own = go.GetComponent<Image>();
             if (own != null && own.enabled && own.sprite != null) sb.Append(" [").Append(own.sprite.name).Append(']');
             // (a view behind the top one says so in its header; here only the button's own state)
