@@ -48,15 +48,15 @@ public class ChapterTests
         Assert.Contains("music: chapter1_music_0", looks[0]);
         Assert.Contains("image background: chapter1_background", looks[0]);
         Assert.Contains("image character1: Augustin_1", looks[0]);
-        Assert.Contains("bubble \"Class! Today I hand out the ranks.\" (not interactable)\n  image body: bubble_body_anger\n  image tail", looks[0]);
+        Assert.Contains("bubble \"Class! Today I hand out the ranks.\" said by Augustin (not interactable)\n  image body: bubble_body_anger\n  image tail", looks[0]);
         Assert.Contains("\"Which rank do I get?\"", looks[1]);
         // the click that passes the last line shows the choices, a choice has its own mood
-        Assert.Contains("button bubble \"I want to be the captain.\"\n  image body: bubble_body_whisper", looks[2]);
-        Assert.Contains("button bubble \"I want to be the cook.\"\n", looks[2]);
-        Assert.Contains("\"I want to be the captain.\" (not interactable)", looks[3]);
+        Assert.Contains("button bubble \"I want to be the captain.\" said by Tim\n  image body: bubble_body_whisper", looks[2]);
+        Assert.Contains("button bubble \"I want to be the cook.\" said by Tim\n", looks[2]);
+        Assert.Contains("\"I want to be the captain.\" said by Tim (not interactable)", looks[3]);
         Assert.DoesNotContain("cook", looks[3]);
         // RegisterTim: the rank chosen fills the line; bubblemood_0 brings the plain bubble back
-        Assert.Contains("\"So you are the captain, and I stay the headmaster.\" (not interactable)\n  image body: bubble_body_none", looks[4]);
+        Assert.Contains("\"So you are the captain, and I stay the headmaster.\" said by Augustin (not interactable)\n  image body: bubble_body_none", looks[4]);
         // narration: no speaker, no tail
         Assert.Contains("\"A whisper that nobody writes in the journal.\"", looks[5]);
         Assert.DoesNotContain("image tail", looks[5]);
@@ -150,14 +150,14 @@ public class ChapterTests
     {
         var looks = Play(Open(5) + Next + Look + Next + Next + Look + "click bubble#1\nwait 2\n" + Look + "click bubble#2\nwait 2\n" +
             Next + Next + "click bubble#1\nwait 2\n" + Look + "click bubble#2\nwait 2\nclick bubble#3\nwait 2\n" + Look);
-        Assert.Contains("\"Heads!\" (not interactable)", looks[0]);
-        Assert.Contains("\"Tails!\" (not interactable)", looks[0]);
+        Assert.Contains("\"Heads!\" said by Tim (not interactable)", looks[0]);
+        Assert.Contains("\"Tails!\" said by Vicky (locked) (not interactable)", looks[0]);
         Assert.Contains("button bubble \"Coin one: heads\"", looks[1]);
         // the clicked bubble flips to the next choice in its place, the other one stays
-        Assert.Contains("button bubble \"Coin one: tails\"\n  image body: bubble_body_none\n  button bubble \"Coin two: heads\"", looks[2]);
+        Assert.Contains("button bubble \"Coin one: tails\" said by Tim\n  image body: bubble_body_none\n  button bubble \"Coin two: heads\"", looks[2]);
         Assert.DoesNotContain("\"No.\"", looks[3]);
         Assert.Contains("\"Never!\"", looks[3]);
         Assert.DoesNotContain("Good.", looks[3]);
-        Assert.Contains("\"...Fine, yes.\" (not interactable)", looks[4]);
+        Assert.Contains("\"...Fine, yes.\" said by Tim (not interactable)", looks[4]);
     }
 }
