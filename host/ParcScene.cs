@@ -656,6 +656,8 @@ public static class ParcSceneBuilder
                 if (pm.advisorInBackground) sb.Append(" [in the background]");
                 sb.AppendLine();
             }
+            AudioSource fx = AudioManager.Instance != null ? AudioManager.Instance.SoundSource : null;
+            if (fx != null && fx.lastOneShot != null) sb.Append("  last sound: ").AppendLine(fx.lastOneShot.name);
             if (ui.tutoActionParcAnimator != null && ui.tutoActionParcAnimator.gameObject.activeInHierarchy)
                 sb.AppendLine("  tutorial pointer: click to go on");
             var arrows = new List<string>();
