@@ -10,7 +10,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Text.Json;
 using System.Text.Json.Nodes;
 
 namespace Ink.Runtime
@@ -18,7 +17,6 @@ namespace Ink.Runtime
     public class Choice
     {
         public string text;
-        public int index;
         internal int target;   // first instruction of the choice's body
         internal int source;   // the choice instruction (once-only choices remember it)
     }
@@ -86,8 +84,7 @@ namespace Ink.Runtime
                 {
                     text = (string)c["text"],
                     target = (int)c["target"],
-                    source = (int)c["source"],
-                    index = _story.currentChoices.Count
+                    source = (int)c["source"]
                 });
             }
         }
@@ -209,7 +206,6 @@ namespace Ink.Runtime
                         currentChoices.Add(new Choice
                         {
                             text = Interpolate(ch.text).Trim(),
-                            index = currentChoices.Count,
                             target = i + 1,
                             source = i
                         });

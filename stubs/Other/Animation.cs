@@ -13,6 +13,5 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController;
 
         public void SetBool(string name, bool value) { bools[name] = value; }
-        public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
     }
 }

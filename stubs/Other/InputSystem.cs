@@ -1,6 +1,6 @@
 // Stand-in for Unity's Input System package (UnityEngine.InputSystem); the package is not rebuilt here.
 // Mouse.current reads the host's mouse (Input.mousePosition); there is never a gamepad (Gamepad.current is null).
-// The host builds InputActionAssets in code and feeds actions with InputAction.SetValue and InputAction.Trigger.
+// The host builds InputActionAssets in code and feeds actions with InputAction.Trigger.
 using System;
 using System.Collections.Generic;
 using UnityEngine.InputSystem.Controls;
@@ -16,7 +16,7 @@ namespace UnityEngine.InputSystem.Controls
 
     public class ButtonControl
     {
-        public bool isPressed { get; internal set; }
+        public bool isPressed { get; }
     }
 
     public class DpadControl
@@ -96,16 +96,12 @@ namespace UnityEngine.InputSystem
         public InputAction(string name = null) { this.name = name; }
 
         public void Enable() { enabled = true; }
-        public void Disable() { enabled = false; }
 
         // Like Unity: a disabled action reads the default value.
         public T ReadValue<T>() where T : struct
         {
             return enabled && value is T t ? t : default(T);
         }
-
-        // Host: the value the bound controls would give now (e.g. a Vector2 for "Move"); null for none.
-        public void SetValue(object value) { this.value = value; }
 
         // Host: the action goes through this phase, as its bound control would make it; calls the matching event.
         public void Trigger(InputActionPhase phase)
@@ -118,16 +114,12 @@ namespace UnityEngine.InputSystem
 
         public struct CallbackContext
         {
-            readonly InputAction owner;
             readonly InputActionPhase ph;
 
-            internal CallbackContext(InputAction action, InputActionPhase phase) { owner = action; ph = phase; }
+            internal CallbackContext(InputAction action, InputActionPhase phase) { ph = phase; }
 
-            public InputAction action { get { return owner; } }
-            public InputActionPhase phase { get { return ph; } }
             public bool started { get { return ph == InputActionPhase.Started; } }
             public bool performed { get { return ph == InputActionPhase.Performed; } }
-            public bool canceled { get { return ph == InputActionPhase.Canceled; } }
         }
     }
 }

@@ -45,9 +45,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
     public static class Physics2D
@@ -65,7 +62,7 @@ namespace UnityEngine
             Collider2D best = null;
             foreach (var c in Live())
                 if (c.ContainsPoint(origin) && (best == null || c.Area < best.Area)) best = c;
-            return new RaycastHit2D { collider = best, point = origin };
+            return new RaycastHit2D { collider = best };
         }
 
         // The colliders whose bounds meet the box (angle ignored), smallest first.

@@ -7,25 +7,21 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         static readonly List<Camera> all = new List<Camera>();
-        static Camera chosen;
 
-        public bool orthographic = true;
         public float orthographicSize = 5f;
 
         public Camera() { all.Add(this); }
 
-        // The first active camera; the host may choose one instead.
+        // The first active camera.
         public static Camera main
         {
             get
             {
-                if (chosen != null) return chosen;
                 all.RemoveAll(c => c == null);
                 foreach (var c in all)
                     if (c.enabled && c.gameObject != null && c.gameObject.activeInHierarchy) return c;
                 return null;
             }
-            set { chosen = value; }
         }
 
         float UnitsPerPixel { get { return 2f * orthographicSize / Screen.height; } }

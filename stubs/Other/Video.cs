@@ -8,6 +8,5 @@ namespace UnityEngine.Video
         public ushort audioTrackCount { get { return (ushort)volumes.Length; } }
 
         public void SetDirectAudioVolume(ushort trackIndex, float volume) { if (trackIndex < volumes.Length) volumes[trackIndex] = volume; }
-        public float GetDirectAudioVolume(ushort trackIndex) { return trackIndex < volumes.Length ? volumes[trackIndex] : 0f; }
     }
 }

@@ -14,7 +14,6 @@ namespace UnityEngine.UI
     public class VertexHelper
     {
         readonly List<Vector3> m_Positions = new List<Vector3>();
-        public int currentVertCount => m_Positions.Count;
         public void Clear() { m_Positions.Clear(); }
     }
 
@@ -37,7 +36,6 @@ namespace UnityEngine.UI
 
     public abstract class MaskableGraphic : Graphic
     {
-        public bool maskable = true;
     }
 
     public class Image : MaskableGraphic
@@ -47,7 +45,6 @@ namespace UnityEngine.UI
         [SerializeField] Sprite m_Sprite;
         [SerializeField] Type m_Type = Type.Simple;
         [SerializeField] float m_FillAmount = 1f;
-        public bool preserveAspect;
 
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; SetAllDirty(); } }
         public Type type { get { return m_Type; } set { m_Type = value; SetVerticesDirty(); } }
@@ -73,6 +70,5 @@ namespace UnityEngine.UI
     public class CanvasScaler : UIBehaviour
     {
         public Vector2 referenceResolution = new Vector2(800, 600);
-        public float matchWidthOrHeight;
     }
 }

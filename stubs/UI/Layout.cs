@@ -17,7 +17,6 @@ namespace UnityEngine.UI
         public bool ignoreLayout;
         public float minWidth = -1f, minHeight = -1f;
         public float preferredWidth = -1f, preferredHeight = -1f;
-        public float flexibleWidth = -1f, flexibleHeight = -1f;
     }
 
     public abstract class LayoutGroup : UIBehaviour

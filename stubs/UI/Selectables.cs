@@ -12,11 +12,9 @@ namespace UnityEngine.UI
         public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
 
         [SerializeField] Mode m_Mode;
-        [SerializeField] bool m_WrapAround;
         [SerializeField] Selectable m_SelectOnUp, m_SelectOnDown, m_SelectOnLeft, m_SelectOnRight;
 
         public Mode mode { get { return m_Mode; } set { m_Mode = value; } }
-        public bool wrapAround { get { return m_WrapAround; } set { m_WrapAround = value; } }
         public Selectable selectOnUp { get { return m_SelectOnUp; } set { m_SelectOnUp = value; } }
         public Selectable selectOnDown { get { return m_SelectOnDown; } set { m_SelectOnDown = value; } }
         public Selectable selectOnLeft { get { return m_SelectOnLeft; } set { m_SelectOnLeft = value; } }
@@ -29,7 +27,6 @@ namespace UnityEngine.UI
     public struct ColorBlock
     {
         public Color normalColor, highlightedColor, pressedColor, selectedColor, disabledColor;
-        public float colorMultiplier, fadeDuration;
 
         public static ColorBlock defaultColorBlock => new ColorBlock
         {
@@ -37,9 +34,7 @@ namespace UnityEngine.UI
             highlightedColor = new Color(0.96f, 0.96f, 0.96f, 1f),
             pressedColor = new Color(0.78f, 0.78f, 0.78f, 1f),
             selectedColor = new Color(0.96f, 0.96f, 0.96f, 1f),
-            disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f),
-            colorMultiplier = 1f,
-            fadeDuration = 0.1f
+            disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f)
         };
     }
 
@@ -49,7 +44,7 @@ namespace UnityEngine.UI
         public Sprite highlightedSprite, pressedSprite, selectedSprite, disabledSprite;
     }
 
-    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler,
+    public class Selectable : UIBehaviour, IPointerEnterHandler,
         IPointerExitHandler, ISelectHandler, IDeselectHandler
     {
         static readonly List<Selectable> s_All = new List<Selectable>();
@@ -67,11 +62,7 @@ namespace UnityEngine.UI
         public SpriteState spriteState { get { return m_SpriteState; } set { m_SpriteState = value; } }
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
         public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
-        public Image image { get { return m_TargetGraphic as Image; } set { m_TargetGraphic = value; } }
-
-        // Whether the pointer is over it / it is the selected object (kept for the host's view).
-        public bool isPointerInside { get; private set; }
-        public bool hasSelection { get; private set; }
+        public Image image { get { return m_TargetGraphic as Image; } }
 
         // interactable, and no enabled CanvasGroup above (up to one that ignores its parents) forbids it.
         public virtual bool IsInteractable()
@@ -96,18 +87,10 @@ namespace UnityEngine.UI
             es.SetSelectedGameObject(gameObject);
         }
 
-        public virtual void OnSelect(BaseEventData eventData) { hasSelection = true; }
-        public virtual void OnDeselect(BaseEventData eventData) { hasSelection = false; }
-        public virtual void OnPointerEnter(PointerEventData eventData) { isPointerInside = true; }
-        public virtual void OnPointerExit(PointerEventData eventData) { isPointerInside = false; }
-        public virtual void OnPointerUp(PointerEventData eventData) { }
-
-        public virtual void OnPointerDown(PointerEventData eventData)
-        {
-            if (eventData != null && eventData.button != PointerEventData.InputButton.Left) return;
-            if (IsInteractable() && navigation.mode != Navigation.Mode.None && EventSystem.current != null)
-                EventSystem.current.SetSelectedGameObject(gameObject, eventData);
-        }
+        public virtual void OnSelect(BaseEventData eventData) { }
+        public virtual void OnDeselect(BaseEventData eventData) { }
+        public virtual void OnPointerEnter(PointerEventData eventData) { }
+        public virtual void OnPointerExit(PointerEventData eventData) { }
 
         public Selectable FindSelectableOnUp() { return Find(m => m.selectOnUp, Vector2.up, Navigation.Mode.Vertical); }
         public Selectable FindSelectableOnDown() { return Find(m => m.selectOnDown, Vector2.down, Navigation.Mode.Vertical); }
@@ -143,7 +126,7 @@ namespace UnityEngine.UI
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
 
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-        public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+        public ButtonClickedEvent onClick { get { return m_OnClick; } }
 
         void Press()
         {
@@ -162,60 +145,26 @@ namespace UnityEngine.UI
 
     public class Scrollbar : Selectable
     {
-        [Serializable] public class ScrollEvent : UnityEvent<float> { }
-
         [SerializeField] float m_Value;
-        [SerializeField] float m_Size = 0.2f;
         [SerializeField] int m_NumberOfSteps;
-        [SerializeField] ScrollEvent m_OnValueChanged = new ScrollEvent();
 
-        public ScrollEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public float size { get { return m_Size; } set { m_Size = Mathf.Clamp01(value); } }
         public int numberOfSteps { get { return m_NumberOfSteps; } set { m_NumberOfSteps = value; } }
 
-        public float value
-        {
-            get
-            {
-                float v = Mathf.Clamp01(m_Value);
-                if (m_NumberOfSteps > 1) v = Mathf.Round(v * (m_NumberOfSteps - 1)) / (m_NumberOfSteps - 1);
-                return v;
-            }
-            set { Set(value, true); }
-        }
-
-        public void SetValueWithoutNotify(float input) { Set(input, false); }
-
-        void Set(float input, bool notify)
-        {
-            float before = value;
-            m_Value = Mathf.Clamp01(input);
-            if (notify && before != value) m_OnValueChanged.Invoke(value);
-        }
+        public void SetValueWithoutNotify(float input) { m_Value = Mathf.Clamp01(input); }
     }
 
     // No drag and no inertia: the normalized position is kept as a number (1 top, 0 bottom) and the content is
     // moved accordingly when it is bigger than the viewport; a vertical scrollbar follows it.
     public class ScrollRect : UIBehaviour
     {
-        [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
-
         public RectTransform content;
         public RectTransform viewport;
         public bool horizontal = true;
         public bool vertical = true;
-        public float scrollSensitivity = 1f;
-        [SerializeField] Scrollbar m_HorizontalScrollbar;
         [SerializeField] Scrollbar m_VerticalScrollbar;
-        [SerializeField] ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
         [SerializeField] Vector2 m_Normalized = new Vector2(0f, 1f);
 
-        public Scrollbar horizontalScrollbar { get { return m_HorizontalScrollbar; } set { m_HorizontalScrollbar = value; } }
         public Scrollbar verticalScrollbar { get { return m_VerticalScrollbar; } set { m_VerticalScrollbar = value; } }
-        public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public Vector2 velocity { get; set; }
-
-        public void StopMovement() { velocity = Vector2.zero; }
 
         RectTransform view => viewport != null ? viewport : transform as RectTransform;
 
@@ -225,21 +174,8 @@ namespace UnityEngine.UI
             set { SetNormalized(new Vector2(m_Normalized.x, value)); }
         }
 
-        public float horizontalNormalizedPosition
-        {
-            get { return m_Normalized.x; }
-            set { SetNormalized(new Vector2(value, m_Normalized.y)); }
-        }
-
-        public Vector2 normalizedPosition
-        {
-            get { return m_Normalized; }
-            set { SetNormalized(value); }
-        }
-
         void SetNormalized(Vector2 v)
         {
-            bool changed = v != m_Normalized;
             m_Normalized = v;
             if (content != null && view != null)
             {
@@ -251,8 +187,6 @@ namespace UnityEngine.UI
                 content.anchoredPosition = p;
             }
             if (m_VerticalScrollbar != null) m_VerticalScrollbar.SetValueWithoutNotify(v.y);
-            if (m_HorizontalScrollbar != null) m_HorizontalScrollbar.SetValueWithoutNotify(v.x);
-            if (changed) m_OnValueChanged.Invoke(v);
         }
     }
 }

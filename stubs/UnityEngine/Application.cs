@@ -7,18 +7,15 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { if (Engine.printLogs) Engine.Log(message?.ToString() ?? "Null"); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { if (Engine.printLogs) Engine.Log("Warning: " + (message?.ToString() ?? "Null")); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Engine.Log("Error: " + (message?.ToString() ?? "Null")); }
-        public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception exception) { Engine.Log("Exception: " + exception); }
     }
 
     public static class Application
     {
         public static string persistentDataPath { get; set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".orcoparc");
-        public static string dataPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "Assets");
+        public static string dataPath { get; } = Path.Combine(AppContext.BaseDirectory, "Assets");
         public static void Quit() { Engine.quitRequested = true; }
         public static void OpenURL(string url) { Engine.Log("OpenURL: " + url); }
     }

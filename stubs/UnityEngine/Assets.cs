@@ -49,11 +49,9 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Rect rect { get; private set; }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { rect = rect };
+            return new Sprite();
         }
     }
 
@@ -64,7 +62,6 @@ namespace UnityEngine
         readonly Dictionary<string, object> props = new Dictionary<string, object>();
         public Shader shader;
 
-        public Material(Shader shader) { this.shader = shader; }
         public Material(Material source)
         {
             if (source == null) return;

@@ -45,7 +45,6 @@ namespace UnityEngine
         public static int frameCount { get; private set; }
         public static float deltaTime { get { return Engine.frameStep * timeScale; } }
         public static float unscaledDeltaTime { get { return Engine.frameStep; } }
-        public static float time { get { return (float)timeD; } }
         public static float unscaledTime { get { return (float)unscaledD; } }
 
         internal static void Advance()

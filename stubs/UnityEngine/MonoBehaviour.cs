@@ -1,8 +1,6 @@
 // Stand-in for UnityEngine's MonoBehaviour, coroutines, Invoke and the yield instructions (Unity is not rebuilt here).
-using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -107,7 +105,6 @@ namespace UnityEngine
         internal double until = -1;
         public WaitForSecondsRealtime(float time) { waitTime = time; }
         public override bool keepWaiting { get { return Time.realtimeD < until - 1e-6; } }
-        public override void Reset() { until = -1; }
     }
 
     // Scenes load and unload at once here: the operation is already done.
