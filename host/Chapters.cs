@@ -11,22 +11,22 @@ using UnityEngine;
 //   17 pre-final (wipes the island)  18 final (Neil's scroll, final credits)
 public static class Chapters
 {
-    // Characters: name used in the ink lines, number of images, first image, bubble color.
-    static readonly Dictionary<string, (int images, int first, Color color)> Cast = new Dictionary<string, (int, int, Color)>
+    // Characters: name used in the ink lines, number of images (the first one shown first), bubble color.
+    static readonly Dictionary<string, (int images, Color color)> Cast = new Dictionary<string, (int, Color)>
     {
-        { "Tim", (4, 0, new Color(0.75f, 0.9f, 1f)) },
-        { "Vicky", (4, 0, new Color(1f, 0.8f, 0.85f)) },
-        { "Augustin", (3, 0, new Color(0.85f, 1f, 0.8f)) },
-        { "Neil", (3, 0, new Color(0.9f, 0.85f, 1f)) },
-        { "Paolina", (3, 0, new Color(1f, 0.95f, 0.7f)) },
-        { "Angelo", (3, 0, new Color(0.8f, 0.95f, 0.95f)) },
-        { "Giovanni", (3, 0, new Color(0.9f, 0.9f, 0.9f)) },
-        { "Poupou", (3, 0, new Color(1f, 0.85f, 0.7f)) },
+        { "Tim", (4, new Color(0.75f, 0.9f, 1f)) },
+        { "Vicky", (4, new Color(1f, 0.8f, 0.85f)) },
+        { "Augustin", (3, new Color(0.85f, 1f, 0.8f)) },
+        { "Neil", (3, new Color(0.9f, 0.85f, 1f)) },
+        { "Paolina", (3, new Color(1f, 0.95f, 0.7f)) },
+        { "Angelo", (3, new Color(0.8f, 0.95f, 0.95f)) },
+        { "Giovanni", (3, new Color(0.9f, 0.9f, 0.9f)) },
+        { "Poupou", (3, new Color(1f, 0.85f, 0.7f)) },
     };
 
     public static SceneData[] Build()
     {
-        var list = new List<SceneData>
+        return new[]
         {
             Scene(0, "chapter0_tutorial.ink", new[] { "Tim", "Vicky" }, unlocks: new[] { 2, 3 }),
             Scene(1, "chapter1_school.ink", new[] { "Tim", "Augustin" }, unlocks: new[] { 4 }),
@@ -48,7 +48,6 @@ public static class Chapters
             Scene(17, "chapter17_prefinal.ink", new[] { "Giovanni" }, unlocks: new[] { 18 }, preFinal: true),
             Scene(18, "chapter18_final.ink", new[] { "Neil" }, final: true),
         };
-        return list.ToArray();
     }
 
     // The Steam demo's chapters (GameManager.sceneListDemo replaces the list in demo mode): the first ones and
@@ -102,13 +101,8 @@ public static class Chapters
         s.isFinalScene = final;
         s.followUpScene = followUp;
         // the follow-up chapter is played after its first part; the chapter selection shows the first part
-        s.visibleInChapterSelection = GetsOwnEntry(id);
+        s.visibleInChapterSelection = id != 6;
         return s;
-    }
-
-    static bool GetsOwnEntry(int id)
-    {
-        return id != 6;
     }
 
     static CharacterData Character(string name)
@@ -119,11 +113,9 @@ public static class Chapters
         c.Name = name;
         c.nameKey = "Char" + name;
         c.charaLayers = SceneKit.Sprites(name, info.images);
-        c.firstImageID = info.first;
         c.bubbleBGColor = info.color;
         c.bubbleBGHighlightColor = Color.Lerp(info.color, Color.white, 0.5f);
         c.bubbleBGPressedColor = Color.Lerp(info.color, Color.black, 0.2f);
-        c.textColor = Color.black;
         c.voiceClips = SceneKit.Clips(name + "_voice", 3, 0.4f);
         return c;
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using System.Text;
 using TMPro;
@@ -13,11 +14,6 @@ public static class Look
     {
         var sb = new StringBuilder();
         GUIManager gui = MainScene.gui;
-        if (gui == null)
-        {
-            sb.AppendLine("(no GUI)");
-            return sb.ToString();
-        }
 
         // Header: menu state, view stack, fade.
         string state = MenuState(gui);
@@ -46,7 +42,7 @@ public static class Look
             sb.Append(" | ambience: ").Append(amb.Count == 0 ? "none" : string.Join(", ", amb));
             if (am.parcIntroSource != null && am.parcIntroSource.isPlaying) sb.Append(" | park intro: ").Append(Source(am.parcIntroSource));
             if (am.parcLoopSource != null && am.parcLoopSource.isPlaying) sb.Append(" | park music: ").Append(Source(am.parcLoopSource));
-            if (am.SoundSource != null) sb.Append(" | effects vol ").Append(am.SoundSource.volume.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture));
+            if (am.SoundSource != null) sb.Append(" | effects vol ").Append(am.SoundSource.volume.ToString("0.00", CultureInfo.InvariantCulture));
             sb.AppendLine();
         }
 
@@ -58,7 +54,7 @@ public static class Look
             if (!child.gameObject.activeInHierarchy) continue;
             if (gui.fadePlane != null && child == gui.fadePlane.transform) continue;
             var items = new StringBuilder();
-            Items(child, items, child.GetComponent<Button>() == null);
+            Items(child, items);
             if (items.Length == 0) continue;
             var view = child.GetComponent<UIView>();
             sb.Append('[').Append(child.name);
@@ -79,7 +75,7 @@ public static class Look
         return sb.ToString();
     }
 
-    public static string MenuState(GUIManager gui)
+    static string MenuState(GUIManager gui)
     {
         var msm = gui.GetComponent<MenuStateMachine>();
         if (msm == null) return null;
@@ -91,13 +87,13 @@ public static class Look
     static string Source(AudioSource s)
     {
         if (s == null || s.clip == null || !s.isPlaying) return "none";
-        return s.clip.name + " (vol " + s.volume.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + ")";
+        return s.clip.name + " (vol " + s.volume.ToString("0.00", CultureInfo.InvariantCulture) + ")";
     }
 
     static readonly HashSet<string> GenericNames = new HashSet<string> { "Text", "Label", "label", "value", "Value", "text", "title", "Title" };
 
-    // Items under t (t included when self): buttons with their label, texts, images with a sprite.
-    static void Items(Transform t, StringBuilder sb, bool self)
+    // Items under t, t included: buttons with their label, texts, images with a sprite.
+    static void Items(Transform t, StringBuilder sb)
     {
         GameObject go = t.gameObject;
         if (!go.activeInHierarchy) return;
@@ -133,28 +129,31 @@ public static class Look
             if (text.alpha <= 0.001f) sb.Append(" (hidden)");
             sb.AppendLine();
         }
-        var image = go.GetComponent<Image>();
-        if (image != null && image.enabled && image.sprite != null)
-            sb.Append("  image ").Append(Scan.BaseName(go)).Append(": ").Append(image.sprite.name).AppendLine();
+        ImageItem(go, sb);
         // A scroll view taller than its window: how far down it is (0% top, 100% bottom).
         var scroll = go.GetComponent<ScrollRect>();
         if (scroll != null && scroll.content != null && scroll.viewport != null && scroll.content.rect.height > scroll.viewport.rect.height)
-            sb.Append("  scroll ").Append(Scan.BaseName(go)).Append(": ").Append(((1 - scroll.verticalNormalizedPosition) * 100).ToString("0.0", System.Globalization.CultureInfo.InvariantCulture)).AppendLine("%");
+            sb.Append("  scroll ").Append(Scan.BaseName(go)).Append(": ").Append(((1 - scroll.verticalNormalizedPosition) * 100).ToString("0.0", CultureInfo.InvariantCulture)).AppendLine("%");
 
         for (int i = 0; i < t.childCount; i++)
-            Items(t.GetChild(i), sb, true);
+            Items(t.GetChild(i), sb);
     }
 
     static void ItemsNoText(Transform t, StringBuilder sb)
     {
         GameObject go = t.gameObject;
         if (!go.activeInHierarchy) return;
-        if (go.GetComponent<Button>() != null) { Items(t, sb, true); return; }
+        if (go.GetComponent<Button>() != null) { Items(t, sb); return; }
+        ImageItem(go, sb);
+        for (int i = 0; i < t.childCount; i++)
+            ItemsNoText(t.GetChild(i), sb);
+    }
+
+    static void ImageItem(GameObject go, StringBuilder sb)
+    {
         var image = go.GetComponent<Image>();
         if (image != null && image.enabled && image.sprite != null)
             sb.Append("  image ").Append(Scan.BaseName(go)).Append(": ").Append(image.sprite.name).AppendLine();
-        for (int i = 0; i < t.childCount; i++)
-            ItemsNoText(t.GetChild(i), sb);
     }
 
     static string TextName(Transform t)
@@ -195,7 +194,7 @@ public static class Look
 public static class Scan
 {
     // The roots: the main scene first, then every other live root (the park, bubbles not yet placed...).
-    public static List<Transform> Roots()
+    static List<Transform> Roots()
     {
         var roots = new List<Transform>();
         if (MainScene.root != null) roots.Add(MainScene.root.transform);
@@ -267,7 +266,7 @@ public static class Scan
     }
 
     // Why a click on this button would do nothing; null when it would click.
-    public static string WhyNotClickable(Button b, bool fade = true)
+    public static string WhyNotClickable(Button b)
     {
         if (!b.gameObject.activeInHierarchy) return "is not shown";
         if (!b.enabled) return "is disabled";
@@ -279,7 +278,7 @@ public static class Scan
                 return "is not interactable (" + BaseName(t.gameObject) + " is not the top view)";
             if (g != null && g.ignoreParentGroups) break;
         }
-        if (fade && FadeBlocks()) return "is under the fade (the screen is fading)";
+        if (FadeBlocks()) return "is under the fade (the screen is fading)";
         return null;
     }
 

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using TMPro;
@@ -9,7 +8,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.Video;
-using Wednesday.Localization;
 
 // The game's main scene, as the Unity scene file would hold it, built in code: the managers, the EventSystem,
 // and the GUI canvas with every view of GUIManager, their objects and their buttons wired.
@@ -18,48 +16,22 @@ public static class MainScene
 {
     public static GameObject root;
     public static GUIManager gui;
-    public static SettingsData settings;
-    static SceneData[] Chapters_scenes, Chapters_demo;
 
     // ---- the SettingsData asset ----
 
+    // The values that differ from SettingsData's own defaults.
     public static SettingsData CreateSettings()
     {
         var s = ScriptableObject.CreateInstance<SettingsData>();
         s.name = "BaseSettings";
-        s.hideVisual = false;
-        s.fontSize = 32;
         s.parcFontSize = 48;
-        s.maxFontSize = 64;
-        s.mouseSensitivity = 1f;
-        s.ParcCursorSpeed = 500;
-        s.fullscreen = true;
-        s.soundStereo = true;
-        s.dialogAutoSpeed = 1;
-        s.currentFont = 0;
-        s.currentParcFont = 0;
-        s.language = LANGUAGE.EN;
         s.musicVolume = 0.8f;
         s.sfxVolume = 0.8f;
-        s.currentResolution = 0;
-        s.dialogAuto = false;
         s.MinimumSentanceTime = new float[] { 2f, 1.5f, 1f };
         s.timePerLetter = new float[] { 0.08f, 0.06f, 0.04f, 0.03f };
-        s.hideCheatOption = false;
         s.fonts = new[] { Font("Font0"), Font("Font1"), Font("Font2") };
         s.parcFonts = new[] { Font("ParcFont0"), Font("ParcFont1") };
         s.stillHeroesTitle = Font("TitleFont");
-        s.festimode = false;
-        s.selectAnyChapter = false;
-        s.hideSplashScreen = false;
-        s.isSteamDemo = false;
-        s.hideArte = false;
-        s.delayBetweenBubble = 0.5f;
-        s.musicFadingTime = 1;
-        s.startMoney = 5;
-        s.minuteOfInactivity = 5;
-        s.allowSkipOrco = true;
-        s.blinkSpeed = 0.2f;
         return s;
     }
 
@@ -74,7 +46,6 @@ public static class MainScene
 
     public static GameObject Build(SettingsData baseSettings)
     {
-        settings = baseSettings;
         root = new GameObject("MainScene");
         root.SetActive(false);
         Transform r = root.transform;
@@ -86,11 +57,9 @@ public static class MainScene
         BuildAudio(r);
 
         var gm = SceneKit.Add<GameManager>(r, "GameManager", false);
-        gm.scenelist = Chapters_scenes = Chapters.Build();
-        gm.sceneListDemo = Chapters_demo = Chapters.BuildDemo();
+        gm.scenelist = Chapters.Build();
+        gm.sceneListDemo = Chapters.BuildDemo();
         var ink = SceneKit.Add<InkManager>(r, "InkManager", false);
-        ink.nameParserSymbol = "@";
-        ink.bubbleInstances = new List<TextBubble>();
         gm.inkManager = ink;
 
         SceneKit.Add<EventSystem>(r, "EventSystem", false);
@@ -154,12 +123,11 @@ public static class MainScene
         g.computerIntroView = BuildComputerIntro(c);
         g.orcoParcLoadingView = BuildOrcoLoading(c);
         g.chapterSelectionView = BuildChapterSelection(c, gm);
-        g.vignetteView = BuildVignette(c, prefabs);
+        g.vignetteView = BuildVignette(c, prefabs, gm);
 
         ParkView parkView = ParcSceneBuilder.BuildParkView(canvasRT);
         g.parkView = parkView;
         g.parcUI = parkView.GetComponent<ParcUIManager>();
-        if (parkView.GetComponent<CanvasGroup>() == null) parkView.gameObject.AddComponent<CanvasGroup>();
 
         g.intersceneView = BuildInterscene(c);
         g.endScreenView = BuildEndScreen(c);
@@ -207,12 +175,8 @@ public static class MainScene
     // A text that shows a localized label.
     static AutoLocalizeLabel Label(Transform parent, string name, string key, bool isTitle = false)
     {
-        var t = SceneKit.Text(parent, name);
-        var l = t.gameObject.AddComponent<AutoLocalizeLabel>();
-        l.label = t;
-        l.textKey = key;
+        var l = SceneKit.Localize(SceneKit.Text(parent, name), key);
         l.isTitle = isTitle;
-        UsedKeys.Add(key);
         return l;
     }
 
@@ -220,17 +184,21 @@ public static class MainScene
     static Button LocButton(Transform parent, string name, UnityAction onClick, string key)
     {
         var b = SceneKit.Btn(parent, name, onClick);
-        var text = b.transform.Find("Text").GetComponent<TextMeshProUGUI>();
-        var l = text.gameObject.AddComponent<AutoLocalizeLabel>();
-        l.label = text;
-        l.textKey = key;
-        UsedKeys.Add(key);
+        SceneKit.Localize(SceneKit.TextOf(b), key);
         return b;
     }
 
     static AutoLocalizeLabel LabelOf(Button b)
     {
-        return b.transform.Find("Text").GetComponent<AutoLocalizeLabel>();
+        return SceneKit.TextOf(b).GetComponent<AutoLocalizeLabel>();
+    }
+
+    // The colored layer behind a menu, that its view shows and hides.
+    static GameObject ColoredLayer(Transform view)
+    {
+        var layer = SceneKit.Img(view, "coloredLayer");
+        Stretch(layer.rectTransform);
+        return layer.gameObject;
     }
 
     // The underline that menus animate on hover/selection (a Filled image).
@@ -278,9 +246,7 @@ public static class MainScene
         Transform t = v.transform;
         v.checktoggle = Sprite("toggle_checked");
         v.unchecktoggle = Sprite("toggle_unchecked");
-        var layer = SceneKit.Img(t, "coloredLayer");
-        Stretch(layer.rectTransform);
-        v.coloredLayer = layer.gameObject;
+        v.coloredLayer = ColoredLayer(t);
 
         var panels = new List<SplashScreenPanel>();
         var selections = new List<GameObject>();
@@ -330,32 +296,25 @@ public static class MainScene
         selections.Add(remCont.gameObject);
 
         // 3..5: timed logo panels that a click skips.
-        var studio = Panel("studioLogoPanel");
-        studio.panelTime = 3;
-        studio.canSkip = true;
-        SceneKit.Img(studio.transform, "studioLogo", Sprite("logo_studio"));
-        v.videoSylaRa = SceneKit.Add<VideoPlayer>(studio.transform, "videoSylaRa");
-        selections.Add(null);
-
-        var dalledor = Panel("dalledorLogoPanel");
-        dalledor.panelTime = 3;
-        dalledor.canSkip = true;
-        SceneKit.Img(dalledor.transform, "dalledorLogo", Sprite("logo_dalledor"));
-        v.videoDalledor = SceneKit.Add<VideoPlayer>(dalledor.transform, "videoDalledor");
-        selections.Add(null);
-
-        var cnc = Panel("cncLogoPanel");
-        cnc.panelTime = 3;
-        cnc.canSkip = true;
-        SceneKit.Img(cnc.transform, "cncLogo", Sprite("logo_cnc"));
+        Transform LogoPanel(string name)
+        {
+            var p = Panel(name + "LogoPanel");
+            p.panelTime = 3;
+            p.canSkip = true;
+            SceneKit.Img(p.transform, name + "Logo", Sprite("logo_" + name));
+            selections.Add(null);
+            return p.transform;
+        }
+        v.videoSylaRa = SceneKit.Add<VideoPlayer>(LogoPanel("studio"), "videoSylaRa");
+        v.videoDalledor = SceneKit.Add<VideoPlayer>(LogoPanel("dalledor"), "videoDalledor");
+        Transform cnc = LogoPanel("cnc");
         string[] langs = { "EN", "FR", "DE", "ES", "PT" };
         v.videoCNC = new VideoPlayer[langs.Length];
         for (int i = 0; i < langs.Length; i++)
         {
-            v.videoCNC[i] = SceneKit.Add<VideoPlayer>(cnc.transform, "videoCNC_" + langs[i]);
+            v.videoCNC[i] = SceneKit.Add<VideoPlayer>(cnc, "videoCNC_" + langs[i]);
             v.videoCNC[i].gameObject.SetActive(false);
         }
-        selections.Add(null);
 
         v.panels = panels.ToArray();
         v.panelDefaultSelection = selections.ToArray();
@@ -389,9 +348,7 @@ public static class MainScene
         v.demoButtonContainer = demo;
         v.wishlistButton = LocButton(demo.transform, "wishlistButton", v.Wishlist, "ButtonWishlist").gameObject;
         v.newsletterButton = LocButton(demo.transform, "newsletterButton", v.RegisterToNewsletter, "ButtonNewsletter").gameObject;
-        var layer = SceneKit.Img(t, "coloredLayer");
-        Stretch(layer.rectTransform);
-        v.coloredLayer = layer.gameObject;
+        v.coloredLayer = ColoredLayer(t);
         v.BGM = Clip("music_mainMenu", 120);
         v.defaultSelection = begin.gameObject;
         foreach (Button b in t.GetComponentsInChildren<Button>(true))
@@ -450,18 +407,11 @@ public static class MainScene
         return v;
     }
 
-    static int CountVisible(SceneData[] scenes)
-    {
-        int n = 0;
-        if (scenes != null)
-            foreach (SceneData s in scenes)
-                if (s != null && s.visibleInChapterSelection) n++;
-        return n;
-    }
+    static int CountVisible(SceneData[] scenes) => Array.FindAll(scenes, s => s.visibleInChapterSelection).Length;
 
     // ---- the chapters' view ----
 
-    static VignetteView BuildVignette(Transform c, Transform prefabs)
+    static VignetteView BuildVignette(Transform c, Transform prefabs, GameManager gm)
     {
         var v = View<VignetteView>(c, "vignetteView");
         var sceneRoot = SceneKit.Obj("sceneRoot", v.transform);
@@ -472,20 +422,17 @@ public static class MainScene
         v.neilBackgroundImage = SceneKit.Img(sceneRoot.transform, "neilBackground");
         v.neilBackgroundImage.rectTransform.sizeDelta = new Vector2(1920, 3240);
         v.neilBackgroundImage.gameObject.SetActive(false);
-        v.neilScrollLimit = 1080f;
 
         // Character slots, spread over the stage, as many as the biggest cast.
         int cast = 4;
-        foreach (SceneData[] list in new[] { Chapters_scenes, Chapters_demo })
-            if (list != null)
-                foreach (SceneData sd in list)
-                    if (sd != null && sd.characters != null) cast = Math.Max(cast, sd.characters.Length);
+        foreach (SceneData[] list in new[] { gm.scenelist, gm.sceneListDemo })
+            foreach (SceneData sd in list)
+                cast = Math.Max(cast, sd.characters.Length);
         v.characters = new Image[cast];
         for (int i = 0; i < cast; i++)
         {
             var img = SceneKit.Img(sceneRoot.transform, "character" + i);
-            float x = cast == 1 ? 0 : -700 + 1400f * i / (cast - 1);
-            Place(img, x, -140, 500, 800);
+            Place(img, -700 + 1400f * i / (cast - 1), -140, 500, 800);
             v.characters[i] = img;
         }
 
@@ -497,7 +444,6 @@ public static class MainScene
         love.type = Image.Type.Filled;
         love.gameObject.SetActive(false);
         v.loveBar = love;
-        v.maxLove = 10;
 
         var tuto = SceneKit.Obj("tutoAction", v.transform);
         SceneKit.Img(tuto.transform, "tutoMouse", Sprite("tuto_mouseClick"));
@@ -531,13 +477,7 @@ public static class MainScene
         var button = go.AddComponent<Button>();
         button.targetGraphic = composite.body;
         button.onClick.AddListener(bubble.OnBubbleClicked);
-        var trigger = go.AddComponent<EventTrigger>();
-        var enter = new EventTrigger.Entry { eventID = EventTriggerType.PointerEnter };
-        enter.callback.AddListener(_ => bubble.OnBubbleHovered());
-        var exit = new EventTrigger.Entry { eventID = EventTriggerType.PointerExit };
-        exit.callback.AddListener(_ => bubble.StopHover());
-        trigger.triggers.Add(enter);
-        trigger.triggers.Add(exit);
+        SceneKit.OnHover(bubble, _ => bubble.OnBubbleHovered(), _ => bubble.StopHover());
 
         string[] moods = Enum.GetNames(typeof(BubbleMood));
         bubble.bodyImages = new Sprite[moods.Length];
@@ -550,14 +490,12 @@ public static class MainScene
         composite.body.sprite = bubble.bodyImages[0];
         composite.tail.sprite = bubble.tailImages[0];
         bubble.rectTransform = rt;
-        bubble.buttonTransform = rt;
         bubble.label = label;
         bubble.button = button;
         bubble.compositeBubble = composite;
         bubble.descTextColor = new Color(1f, 1f, 1f, 1f);
         bubble.descTextColorHighlight = new Color(0.9f, 0.9f, 0.9f, 1f);
         bubble.descTextColorPress = new Color(0.7f, 0.7f, 0.7f, 1f);
-        bubble.appearAnimTime = 0.1f;
         bubble.hoverSounds = SceneKit.Clips("sfx_bubbleHover", 3, 0.2f);
         bubble.clicSounds = SceneKit.Clips("sfx_bubbleClic", 3, 0.2f);
         bubble.QTEFailSound = Clip("sfx_qteFail", 0.5f);
@@ -571,7 +509,7 @@ public static class MainScene
     {
         var b = SceneKit.Btn(list, "chapterEntry");
         var entry = b.gameObject.AddComponent<ChapterSelectionEntry>();
-        entry.nameLabel = b.transform.Find("Text").GetComponent<TextMeshProUGUI>();
+        entry.nameLabel = SceneKit.TextOf(b);
         entry.thumbnail = SceneKit.Img(b.transform, "thumbnail");
         var locked = SceneKit.Img(b.transform, "lockedIcon", Sprite("icon_locked"));
         entry.lockedIcon = locked.gameObject;
@@ -630,13 +568,11 @@ public static class MainScene
     {
         var v = View<PauseView>(c, "pauseView");
         Transform t = v.transform;
-        var layer = SceneKit.Img(t, "pauseLayer");
-        Stretch(layer.rectTransform);
         Label(t, "title", "PauseTitle", true);
         var resume = LocButton(t, "resumeButton", v.Resume, "ButtonResume");
         v.skipButton = LocButton(t, "skipButton", v.Skip, "ButtonSkipChapter").gameObject;
         v.warningButton = LocButton(t, "warningButton", v.OpenWarning, "ButtonTriggerWarning").gameObject;
-        v.journalButton = LocButton(t, "journalButton", v.OpenJournal, "ButtonJournal").gameObject;
+        LocButton(t, "journalButton", v.OpenJournal, "ButtonJournal");
         LocButton(t, "settingsButton", v.OpenSettings, "ButtonSettings");
         LocButton(t, "menuButton", v.ExitToMenu, "ButtonMainMenu");
         var all = new List<UnderlineAnimation>();
@@ -653,22 +589,16 @@ public static class MainScene
     {
         var v = View<JournalView>(c, "journalView");
         Transform t = v.transform;
-        var layer = SceneKit.Img(t, "coloredLayer");
-        Stretch(layer.rectTransform);
-        v.coloredLayer = layer.gameObject;
         Label(t, "journalTitle", "JournalTitle", true);
 
         v.chapterListScrollRect = Scroll(t, "chapterList", out RectTransform listContent);
-        int count = Math.Max(Len(gm.scenelist), Len(gm.sceneListDemo)) + 1;
+        int count = Math.Max(gm.scenelist.Length, gm.sceneListDemo.Length) + 1;
         var slots = new HistoryMenuChapterSlot[count];
         for (int i = 0; i < count; i++)
         {
             var b = SceneKit.Btn(listContent, "journalChapter");
             var slot = b.gameObject.AddComponent<HistoryMenuChapterSlot>();
-            var text = b.transform.Find("Text").GetComponent<TextMeshProUGUI>();
-            slot.label = text.gameObject.AddComponent<AutoLocalizeLabel>();
-            slot.label.label = text;
-            slot.label.textKey = "";
+            slot.label = SceneKit.Localize(SceneKit.TextOf(b), "");
             slot.sceneID = -1;
             Underline(b);
             b.gameObject.SetActive(false);
@@ -689,8 +619,6 @@ public static class MainScene
         return v;
     }
 
-    static int Len(SceneData[] a) => a == null ? 0 : a.Length;
-
     // ---- settings ----
 
     static readonly string[][] Categories =
@@ -709,17 +637,9 @@ public static class MainScene
     {
         var v = View<SettingsView>(c, "settingsView");
         Transform t = v.transform;
-        var layer = SceneKit.Img(t, "coloredLayer");
-        Stretch(layer.rectTransform);
-        v.coloredLayer = layer.gameObject;
         v.checkboxCheck = Sprite("checkbox_checked");
         v.checkboxUnchecked = Sprite("checkbox_unchecked");
         Label(t, "settingsTitle", "SettingsTitle", true);
-
-        // Which category each OptionList value goes in; values not listed go in the last one.
-        var categoryOf = new Dictionary<string, int>();
-        for (int i = 0; i < Categories.Length; i++)
-            foreach (string n in Categories[i]) categoryOf[n] = i;
 
         var buttons = new Button[Categories.Length];
         var catBar = SceneKit.Obj("categories", t);
@@ -742,28 +662,23 @@ public static class MainScene
         v.scrollRect.content = containers[0];
         v.categoryContainers = containers;
 
-        var all = new List<OptionMenuSlot>();
+        // Each OptionList value in its category, in the enum's order; a RETURN slot closes each category.
         var cheats = new List<OptionMenuSlot>();
         var testHidden = new List<OptionMenuSlot>();
-        OptionList returnValue = default;
-        bool hasReturn = false;
+        OptionMenuSlot textSpeed = null;
         foreach (OptionList type in Enum.GetValues(typeof(OptionList)))
         {
             string n = type.ToString();
-            if (n == "RETURN") { returnValue = type; hasReturn = true; continue; }
-            int cat = categoryOf.TryGetValue(n, out int k) ? k : Categories.Length - 1;
-            var slot = Slot(containers[cat], type, v);
-            all.Add(slot);
+            if (type == OptionList.RETURN) continue;
+            var slot = Slot(containers[Array.FindIndex(Categories, cat => Array.IndexOf(cat, n) >= 0)], type, v);
+            if (type == OptionList.TEXTSPEED) textSpeed = slot;
             if (n == "DEBUG" || n == "UNLOCKALLCHAPTERS") cheats.Add(slot);
             if (n == "DEBUG" || n == "UNLOCKALLCHAPTERS" || n == "DELETE" || n == "COMMAND" || n == "RESOLUTION" || n == "FULLSCREEN") testHidden.Add(slot);
         }
-        if (hasReturn)
-            for (int i = 0; i < Categories.Length; i++)
-                all.Add(Slot(containers[i], returnValue, v));
-        v.optionSlots = all.ToArray();
+        foreach (RectTransform container in containers)
+            Slot(container, OptionList.RETURN, v);
         v.cheatSlots = cheats.ToArray();
         v.slotsToHideInTestMode = testHidden.ToArray();
-        v.availableOptions = new List<OptionMenuSlot>();
 
         // The commands window (controls reminder), opened by the COMMAND slot.
         var cmd = SceneKit.Obj("commandWindow", t);
@@ -777,21 +692,10 @@ public static class MainScene
         var preview = SceneKit.Add<AutoSpeedPreview>(t, "autoSpeedPreview");
         preview.label = SceneKit.Text(preview.transform, "previewText");
         preview.textKey = "AutoSpeedPreviewText";
-        UsedKeys.Add(preview.textKey);
         preview.gameObject.SetActive(false);
         v.autoSpeedPreview = preview;
-        foreach (OptionMenuSlot s in all)
-            if (s.type == OptionList.TEXTSPEED)
-            {
-                s.SlotButton.onClick.AddListener(preview.Show);
-                var trigger = s.gameObject.AddComponent<EventTrigger>();
-                var enter = new EventTrigger.Entry { eventID = EventTriggerType.PointerEnter };
-                enter.callback.AddListener(_ => preview.Show());
-                var exit = new EventTrigger.Entry { eventID = EventTriggerType.PointerExit };
-                exit.callback.AddListener(_ => preview.Hide());
-                trigger.triggers.Add(enter);
-                trigger.triggers.Add(exit);
-            }
+        textSpeed.SlotButton.onClick.AddListener(preview.Show);
+        SceneKit.OnHover(textSpeed, _ => preview.Show(), _ => preview.Hide());
 
         var close = LocButton(t, "closeButton", v.Close, "ButtonBack");
         Underline(close);
@@ -806,16 +710,11 @@ public static class MainScene
         var slot = b.gameObject.AddComponent<OptionMenuSlot>();
         slot.SlotButton = b;
         slot.type = type;
-        slot.rectTransform = (RectTransform)b.transform;
         b.onClick.AddListener(slot.OnClick);
         if (!Actions.Contains(n))
-        {
             slot.OptionValuePreview = SceneKit.Text(b.transform, "value");
-        }
         if (Checkboxes.Contains(n))
-        {
             slot.checkbox = SceneKit.Img(b.transform, "checkbox", v.checkboxUnchecked);
-        }
         b.gameObject.AddComponent<ScrollToOnSelect>();
         Underline(b);
         return slot;
@@ -827,9 +726,6 @@ public static class MainScene
     {
         var v = View<ContentWarningView>(c, "contentWarningView");
         Transform t = v.transform;
-        var layer = SceneKit.Img(t, "coloredLayer");
-        Stretch(layer.rectTransform);
-        v.coloredLayer = layer.gameObject;
         v.warningTitleLabel = Label(t, "warningTitle", "ContentWarningHeader", true);
         v.nameLabel = Label(t, "warningName", "");
         v.scrollRect = Scroll(t, "warningScroll", out RectTransform content);
@@ -847,8 +743,6 @@ public static class MainScene
     {
         var v = View<ConfirmPromptView>(c, "confirmPromptView");
         Transform t = v.transform;
-        var layer = SceneKit.Img(t, "promptLayer");
-        Stretch(layer.rectTransform);
         v.label = Label(t, "promptText", "");
         var yes = LocButton(t, "confirmButton", v.Confirm, "ButtonYes");
         var no = LocButton(t, "cancelButton", v.Cancel, "ButtonNo");
@@ -857,9 +751,6 @@ public static class MainScene
         v.defaultSelection = no.gameObject;
         return v;
     }
-
-    // The localization keys that the scene's labels use (the table must hold them).
-    public static readonly HashSet<string> UsedKeys = new HashSet<string>();
 }
 
 // What Unity's serialization gives every serialized field of a scene object: never a null string, list, array or

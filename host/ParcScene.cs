@@ -111,7 +111,7 @@ public static class ParcSceneBuilder
         ui.nextButton = Btn(b, "nextButton", () => ClickNext(ui), "", 440, 0, 100, 140);
         ui.validateSelectionButton = Btn(b, "validateSelectionButton", () => ClickStartBuild(ui), "ParcButtonBuy", 120, -310, 280, 90);
         ui.triggerWarningButton = Btn(b, "triggerWarningButton", () => ClickTriggerWarning(ui), "", -220, -310, 110, 110);
-        ui.crossAttractionButton = Btn(b, "crossAttractionButton", () => ClickClose(ui, true), "", 450, 330, 70, 70);
+        ui.crossAttractionButton = Btn(b, "crossAttractionButton", () => ClickClose(ui), "", 450, 330, 70, 70);
         ui.tutoWarningArrow = Img(b, "tutoWarningArrow", "tuto_arrow_left_0", -110, -310, 80, 80);
         ui.tutoWarningArrow.gameObject.SetActive(false);
         ui.previousButtonTransform = (RectTransform)ui.previousButton.transform;
@@ -138,7 +138,7 @@ public static class ParcSceneBuilder
         ui.decoPreviousButton = Btn(d, "decoPreviousButton", () => ClickPreviousDeco(ui), "", -440, 0, 100, 140);
         ui.decoNextButton = Btn(d, "decoNextButton", () => ClickNextDeco(ui), "", 440, 0, 100, 140);
         ui.decoValidateSelectionButton = Btn(d, "decoValidateSelectionButton", () => ClickStartBuildDeco(ui), "ParcButtonBuy", 0, -310, 280, 90);
-        ui.crossDecoButton = Btn(d, "crossDecoButton", () => ClickClose(ui, false), "", 450, 330, 70, 70);
+        ui.crossDecoButton = Btn(d, "crossDecoButton", () => ClickClose(ui), "", 450, 330, 70, 70);
         ui.decoPreviousButtonTransform = (RectTransform)ui.decoPreviousButton.transform;
         ui.decoNextButtonTransform = (RectTransform)ui.decoNextButton.transform;
         ui.decoStartBuildTransform = (RectTransform)ui.decoValidateSelectionButton.transform;
@@ -160,11 +160,7 @@ public static class ParcSceneBuilder
         ui.memoryUI = Rect(memory, 0, 0, 1920, 1080);
         Transform m = memory.transform;
         ui.memoryFade = Img(m, "memoryFade", "memory_background", 0, 0, 1920, 1080);
-        var memoryTitle = Txt(m, "memoryTitle", "", 0, 380, 1000, 80);
-        var memoryTitleLabel = memoryTitle.gameObject.AddComponent<AutoLocalizeLabel>();
-        memoryTitleLabel.label = memoryTitle;
-        memoryTitleLabel.textKey = "MemoryUnlocked";
-        memoryTitleLabel.parcFont = true;
+        SceneKit.Localize(Txt(m, "memoryTitle", "", 0, 380, 1000, 80), "MemoryUnlocked", true);
         ui.memoryIcon = Img(m, "memoryIcon", null, 0, 100, 300, 300);
         ui.memoryName = Txt(m, "memoryName", "", 0, -120, 1000, 80);
         ui.memoryButton = (RectTransform)Btn(m, "memoryButton", () => ClickMemory(ui), "ParcButtonMemory", 0, -320, 320, 100).transform;
@@ -295,34 +291,34 @@ public static class ParcSceneBuilder
         ui.OpenSettings();
     }
 
-    static bool InSelection(ParcUIManager ui)
+    static bool InSelection()
     {
         return PM != null && PM.state == Parc_State.SELECTION;
     }
 
-    static void ClickPrevious(ParcUIManager ui) { if (InSelection(ui) && !PM.inTutoWarning) ui.PreviousPage(); }
-    static void ClickNext(ParcUIManager ui) { if (InSelection(ui) && !PM.inTutoWarning) ui.NextPage(); }
-    static void ClickPreviousDeco(ParcUIManager ui) { if (InSelection(ui)) ui.PreviousPageDeco(); }
-    static void ClickNextDeco(ParcUIManager ui) { if (InSelection(ui)) ui.NextPageDeco(); }
-    static void ClickClose(ParcUIManager ui, bool attraction) { if (InSelection(ui)) ui.ReturnToHud(); }
+    static void ClickPrevious(ParcUIManager ui) { if (InSelection() && !PM.inTutoWarning) ui.PreviousPage(); }
+    static void ClickNext(ParcUIManager ui) { if (InSelection() && !PM.inTutoWarning) ui.NextPage(); }
+    static void ClickPreviousDeco(ParcUIManager ui) { if (InSelection()) ui.PreviousPageDeco(); }
+    static void ClickNextDeco(ParcUIManager ui) { if (InSelection()) ui.NextPageDeco(); }
+    static void ClickClose(ParcUIManager ui) { if (InSelection()) ui.ReturnToHud(); }
 
     static void ClickStartBuild(ParcUIManager ui)
     {
-        if (!InSelection(ui) || PM.inTutoWarning) return;
+        if (!InSelection() || PM.inTutoWarning) return;
         GameManager.Instance.LockInput();
         ui.StartBuilding();
     }
 
     static void ClickStartBuildDeco(ParcUIManager ui)
     {
-        if (!InSelection(ui)) return;
+        if (!InSelection()) return;
         GameManager.Instance.LockInput();
         ui.StartBuildingDecoration();
     }
 
     static void ClickTriggerWarning(ParcUIManager ui)
     {
-        if (!InSelection(ui)) return;
+        if (!InSelection()) return;
         GameManager.Instance.LockInput();
         ui.OpenTriggerWarningUI();
     }
@@ -368,7 +364,6 @@ public static class ParcSceneBuilder
         GameObject wave1 = FXPrefab(p, "wave1", 1.2f, true);
         GameObject buildFX = FXPrefab(p, "attractionBuiltFX", 1.5f, false);
         GameObject decoFX = FXPrefab(p, "decoBuiltFX", 1f, false);
-        GameObject confettiFX = FXPrefab(p, "confettiFX", 2f, false);
         GameObject debrisPrefab = DebrisPrefab(p);
         GameObject visitorPrefab = VisitorPrefab(p);
 
@@ -376,24 +371,16 @@ public static class ParcSceneBuilder
         GameObject managerGo = SceneKit.Obj("ParcManager", r, false);
         var pm = managerGo.AddComponent<ParcManager>();
         managerGo.AddComponent<ParkNames>();
-        pm.state = Parc_State.NONE;
-        pm.showTuto = true;
         pm.clicFXs = new[] { splashFX, sandFX };
         pm.attractionBuiltFX = buildFX;
         pm.decoBuiltFX = decoFX;
-        pm.confettiFX = confettiFX;
         pm.debrisPrefab = debrisPrefab;
         pm.visitorPrefab = visitorPrefab;
-        pm.visitorInstances = new List<Visitor>();
-        pm.meteoEventInstances = new List<InteractiveObject>();
-        pm.beginingDay = 1;
 
         pm.advisorData = ParkContent.Advisor();
         pm.attractionDatas = ParkContent.Attractions();
         pm.attractionDatasDemo = ParkContent.AttractionsDemo();
-        pm.attractionsAvailable = new List<AttractionData>();
         pm.decorationDatas = ParkContent.Decorations();
-        pm.decorationDatasAvailable = new List<DecoData>();
         pm.allDebris = ParkContent.Debris(splashFX);
         pm.waterEvents = ParkContent.WaterEvents();
         pm.skyEvents = ParkContent.SkyEvents();
@@ -406,7 +393,6 @@ public static class ParcSceneBuilder
         pm.clicSandSounds = SceneKit.Clips("sfx_clic_sand", 3, 0.4f);
         pm.arrowSounds = SceneKit.Clips("sfx_arrow", 2, 0.2f);
         pm.advisorVoice = SceneKit.Clips("voice_orco", 4, 0.6f);
-        pm.hoverSounds = SceneKit.Clips("sfx_hover", 2, 0.2f);
         pm.advisorAppearSound = SceneKit.Clip("sfx_orco_appear", 0.5f);
         pm.advisorDisapearSound = SceneKit.Clip("sfx_orco_disappear", 0.5f);
         pm.mistakeSound = SceneKit.Clip("sfx_mistake", 0.4f);
@@ -416,11 +402,9 @@ public static class ParcSceneBuilder
         pm.drumrollSound = SceneKit.Clip("sfx_drumroll", 2f);
 
         // Camera places for the tutorials: the camera tutorial starts up north and ends when the view comes south.
-        pm.tutoParcPos = SceneKit.Obj("tutoParcPos", r, false).transform;
-        pm.tutoParcPos.position = new Vector3(0, 10, 0);
+        pm.tutoParcPos = At(r, "tutoParcPos", new Vector3(0, 10, 0)).transform;
         pm.tutoCamPos = new Vector3(0, -12, 0);
-        pm.tutoBuildCamPos = SceneKit.Obj("tutoBuildCamPos", r, false).transform;
-        pm.tutoBuildCamPos.position = new Vector3(0, -20, 0);
+        pm.tutoBuildCamPos = At(r, "tutoBuildCamPos", new Vector3(0, -20, 0)).transform;
 
         // ---- the island: a tilemap of 2-unit cells that spans the sea ----
         GameObject gridGo = SceneKit.Obj("Grid", r, false);
@@ -439,13 +423,10 @@ public static class ParcSceneBuilder
         painter._collider = tileCollider;
         painter.waveFX = new[] { wave0, wave1 };
         painter.mapBoundaries = new Vector2(70, 48);
-        painter.beachPositions = new List<Vector3Int>();
-        painter.seaPositions = new List<Vector3>();
         pm.tileManager = painter;
 
         // ---- the ponton (the pier, the park's entrance) ----
-        GameObject ponton = SceneKit.Obj("ponton", r, false);
-        ponton.transform.position = new Vector3(0, -28, 0);
+        GameObject ponton = At(r, "ponton", new Vector3(0, -28, 0));
         ponton.AddComponent<SpriteRenderer>().sprite = SceneKit.Sprite("ponton");
         ponton.AddComponent<Animator>().runtimeAnimatorController = ParkContent.Controller("anim_ponton");
         pm.ponton = ponton;
@@ -478,8 +459,7 @@ public static class ParcSceneBuilder
         pm.decoSlots = decoSlots.ToArray();
 
         // ---- the camera ----
-        GameObject camGo = SceneKit.Obj("ParcCamera", r, false);
-        camGo.transform.position = new Vector3(0, -18.5f, -10);
+        GameObject camGo = At(r, "ParcCamera", new Vector3(0, -18.5f, -10));
         var cam = camGo.AddComponent<Camera>();
         var pp = camGo.AddComponent<PixelPerfectCamera>();
         pp.refResolutionX = 480;
@@ -516,8 +496,7 @@ public static class ParcSceneBuilder
 
     static ParcSlot Slot(Transform parent, int id, Vector2 pos, RuntimeAnimatorController construction, Sprite regular, Sprite hover)
     {
-        GameObject go = SceneKit.Obj("slot" + id, parent, false);
-        go.transform.position = new Vector3(pos.x, pos.y, 0);
+        GameObject go = At(parent, "slot" + id, pos);
         var s = go.AddComponent<ParcSlot>();
         s._sRenderer = go.AddComponent<SpriteRenderer>();
         s._sRenderer.sprite = regular;
@@ -525,29 +504,19 @@ public static class ParcSceneBuilder
         s.hoverSprite = hover;
         s.hitbox = go.AddComponent<BoxCollider2D>();
         s.hitbox.size = slotSize;
-        GameObject preview = SceneKit.Obj("preview", go.transform, false);
-        s._previewRenderer = preview.AddComponent<SpriteRenderer>();
-        preview.SetActive(false);
-        GameObject attraction = SceneKit.Obj("attraction", go.transform, false);
-        s._attractionRenderer = attraction.AddComponent<SpriteRenderer>();
-        s._attractionAnimator = attraction.AddComponent<Animator>();
-        attraction.SetActive(false);
+        s._previewRenderer = HiddenRenderer(go.transform, "preview");
+        s._attractionRenderer = HiddenRenderer(go.transform, "attraction");
+        s._attractionAnimator = s._attractionRenderer.gameObject.AddComponent<Animator>();
         s.constructionAnim = construction;
         s.entrancePoints = new Transform[2];
         for (int k = 0; k < 2; k++)
-        {
-            GameObject e = SceneKit.Obj("entrance" + k, go.transform, false);
-            e.transform.localPosition = new Vector3(k == 0 ? -2f : 2f, -3.5f, 0);
-            s.entrancePoints[k] = e.transform;
-        }
-        s.unlockSlots = new ParcSlot[0];
+            s.entrancePoints[k] = At(go.transform, "entrance" + k, new Vector3(k == 0 ? -2f : 2f, -3.5f, 0)).transform;
         return s;
     }
 
     static DecoSlot DecoSlotAt(Transform parent, int id, Vector2 pos, Sprite regular, Sprite hover)
     {
-        GameObject go = SceneKit.Obj("decoSlot" + id, parent, false);
-        go.transform.position = new Vector3(pos.x, pos.y, 0);
+        GameObject go = At(parent, "decoSlot" + id, pos);
         var s = go.AddComponent<DecoSlot>();
         s._sRenderer = go.AddComponent<SpriteRenderer>();
         s._sRenderer.sprite = regular;
@@ -555,21 +524,30 @@ public static class ParcSceneBuilder
         s.hoverSprite = hover;
         s.hitbox = go.AddComponent<BoxCollider2D>();
         s.hitbox.size = decoSize;
-        GameObject preview = SceneKit.Obj("preview", go.transform, false);
-        s._previewRenderer = preview.AddComponent<SpriteRenderer>();
-        preview.SetActive(false);
-        GameObject deco = SceneKit.Obj("decoration", go.transform, false);
-        s._decoRenderer = deco.AddComponent<SpriteRenderer>();
-        s._decoAnimator = deco.AddComponent<Animator>();
-        deco.SetActive(false);
+        s._previewRenderer = HiddenRenderer(go.transform, "preview");
+        s._decoRenderer = HiddenRenderer(go.transform, "decoration");
+        s._decoAnimator = s._decoRenderer.gameObject.AddComponent<Animator>();
         s.cornerPositions = new Transform[4];
         for (int k = 0; k < 4; k++)
-        {
-            GameObject c = SceneKit.Obj("corner" + k, go.transform, false);
-            c.transform.localPosition = new Vector3(k % 2 == 0 ? -decoSize.x / 2 : decoSize.x / 2, k < 2 ? -decoSize.y / 2 : decoSize.y / 2, 0);
-            s.cornerPositions[k] = c.transform;
-        }
+            s.cornerPositions[k] = At(go.transform, "corner" + k,
+                new Vector3(k % 2 == 0 ? -decoSize.x / 2 : decoSize.x / 2, k < 2 ? -decoSize.y / 2 : decoSize.y / 2, 0)).transform;
         return s;
+    }
+
+    // A world object of the park, placed in its parent's space.
+    static GameObject At(Transform parent, string name, Vector3 pos)
+    {
+        GameObject go = SceneKit.Obj(name, parent, false);
+        go.transform.localPosition = pos;
+        return go;
+    }
+
+    // A hidden child that a slot shows when it is chosen (preview) or built.
+    static SpriteRenderer HiddenRenderer(Transform parent, string name)
+    {
+        GameObject go = SceneKit.Obj(name, parent, false);
+        go.SetActive(false);
+        return go.AddComponent<SpriteRenderer>();
     }
 
     static GameObject FXPrefab(Transform parent, string name, float duration, bool pauseAware)
@@ -604,10 +582,8 @@ public static class ParcSceneBuilder
         v._sRenderer = go.AddComponent<SpriteRenderer>();
         v.appearances = SceneKit.Sprites("visitor", 6);
         v.speed = 2f;
-        v.visitTime = new Vector2(2f, 6f);
         v.lineKeys = new[] { "VisitorLine1", "VisitorLine2", "VisitorLine3", "VisitorLine4" };
         v.talkSounds = SceneKit.Clips("voice_visitor", 3, 0.5f);
-        v.talkTime = 3f;
         go.AddComponent<BoxCollider2D>().size = new Vector2(1f, 1.5f);
         return go;
     }
@@ -694,7 +670,7 @@ public static class ParcSceneBuilder
         {
             if (s == null) continue;
             if (!s.gameObject.activeInHierarchy) { hidden++; continue; }
-            shown.Append("    ").Append(s.name).Append(' ').Append(V(s.transform.position)).Append(Off(s.transform.position)).Append(": ");
+            shown.Append("    ").Append(s.name).Append(Where(s)).Append(": ");
             if (s.currentAttraction != null)
             {
                 shown.Append(Localization_Manager.Get_Text(s.currentAttraction.nameKey))
@@ -717,7 +693,7 @@ public static class ParcSceneBuilder
             bool visible = d.currentDeco != null || d._sRenderer.enabled;
             if (!visible) continue;
             decoShown++;
-            decos.Append("    ").Append(d.name).Append(' ').Append(V(d.transform.position)).Append(Off(d.transform.position)).Append(": ")
+            decos.Append("    ").Append(d.name).Append(Where(d)).Append(": ")
                  .Append(d.currentDeco != null ? Localization_Manager.Get_Text(d.currentDeco.nameKey) + " (" + d.currentDeco.rarity + ")" : "free")
                  .AppendLine();
         }
@@ -727,14 +703,14 @@ public static class ParcSceneBuilder
             sb.Append(decos);
         }
 
-        sb.Append("  land: ").Append(CountTiles(pm.tileManager)).AppendLine(" tiles");
+        sb.Append("  land: ").Append(pm.tileManager.GetTileData(pm.tileManager.tilemap).Length).AppendLine(" tiles");
 
         if (pm.debrisInstances != null && pm.debrisInstances.Count > 0)
         {
             sb.AppendLine("  beach:");
             foreach (InteractiveObject io in pm.debrisInstances)
                 if (io != null && io.gameObject.activeInHierarchy)
-                    sb.Append("    ").Append(io.name).Append(' ').Append(V(io.transform.position)).Append(Off(io.transform.position)).Append(": ")
+                    sb.Append("    ").Append(io.name).Append(Where(io)).Append(": ")
                       .Append(DebrisText(io)).AppendLine();
         }
 
@@ -748,7 +724,7 @@ public static class ParcSceneBuilder
             sb.AppendLine("  events:");
             foreach (var e in events)
                 if (e.gameObject.activeInHierarchy && e.data != null)
-                    sb.Append("    ").Append(e.name).Append(' ').Append(V(e.transform.position)).Append(Off(e.transform.position)).Append(": ")
+                    sb.Append("    ").Append(e.name).Append(Where(e)).Append(": ")
                       .Append(DebrisText(e)).AppendLine();
         }
 
@@ -757,7 +733,7 @@ public static class ParcSceneBuilder
             sb.Append("  visitors:");
             foreach (Visitor v in pm.visitorInstances)
                 if (v != null && v.gameObject.activeInHierarchy)
-                    sb.Append(' ').Append(v.name).Append(' ').Append(V(v.transform.position)).Append(Off(v.transform.position)).Append(v.isTalking ? " talking" : "");
+                    sb.Append(' ').Append(v.name).Append(Where(v)).Append(v.isTalking ? " talking" : "");
             sb.AppendLine();
         }
     }
@@ -772,18 +748,18 @@ public static class ParcSceneBuilder
         return s + ")";
     }
 
-    static int CountTiles(TilePainter painter)
-    {
-        if (painter == null || painter.tilemap == null) return 0;
-        return painter.GetTileData(painter.tilemap).Length;
-    }
-
     static string V(Vector3 v)
     {
         return "(" + v.x.ToString("0.#", CultureInfo.InvariantCulture) + ", " + v.y.ToString("0.#", CultureInfo.InvariantCulture) + ")";
     }
 
-    // " off screen" when the camera does not show that point (a `point` there would scroll the view first).
+    // Where an object of the park is: " (x, y)", and " off screen" when the camera does not show it
+    // (a `point` there would scroll the view first).
+    static string Where(Component c)
+    {
+        return " " + V(c.transform.position) + Off(c.transform.position);
+    }
+
     static string Off(Vector3 world)
     {
         var cm = ParcCameraManager.Instance;
@@ -829,15 +805,10 @@ public static class ParcSceneBuilder
         var b = SceneKit.Btn(parent, name, onClick);
         Rect(b.gameObject, x, y, w, h);
         b.image.sprite = SceneKit.Sprite("button_" + name);
-        var text = b.transform.Find("Text").GetComponent<TextMeshProUGUI>();
+        var text = SceneKit.TextOf(b);
         Rect(text.gameObject, 0, 0, w, h);
         if (key != "")
-        {
-            var l = text.gameObject.AddComponent<AutoLocalizeLabel>();
-            l.label = text;
-            l.textKey = key;
-            l.parcFont = true;
-        }
+            SceneKit.Localize(text, key, true);
         return b;
     }
 
@@ -857,7 +828,6 @@ public static class ParcSceneBuilder
         var i = Img(parent, name, "fx_" + name, 0, 0, 64, 64);
         var fx = i.gameObject.AddComponent<FX>();
         fx.duration = 0.8f;
-        fx.useCoroutine = false;
         fx.animator = i.gameObject.AddComponent<Animator>();
         return i.gameObject;
     }
@@ -870,7 +840,6 @@ public class ParkNames : MonoBehaviour
     void LateUpdate()
     {
         var pm = GetComponent<ParcManager>();
-        if (pm == null) return;
         if (pm.debrisInstances != null)
             for (int i = 0; i < pm.debrisInstances.Count; i++)
                 if (pm.debrisInstances[i] != null) pm.debrisInstances[i].name = "debris" + (i + 1);

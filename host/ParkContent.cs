@@ -10,61 +10,48 @@ public static class ParkContent
     // The ponton is id 0 on slot 0; ids 0, 1 and 3 are open at start (ParcManager.InitSave);
     // index 16 is the attraction that NewDay shows for id 17 (Giovanni), index 17 the last one, built on the empty island;
     // index 18 holds chapter 16, which NewDay needs seen (with 15) to open Giovanni.
-    struct Row
-    {
-        public int id, scene, price, danger, slot;
-        public string stem, type, relation;
-        public Row(int id, int scene, int price, int danger, string stem, string type, string relation, int slot = -1)
-        {
-            this.id = id; this.scene = scene; this.price = price; this.danger = danger;
-            this.stem = stem; this.type = type; this.relation = relation; this.slot = slot;
-        }
-    }
-
     // Chapters (host/Chapters.cs): 0 tutorial, 1 school, 2, 3 rope, 4, 5 train (followed by 6), 7..16, 17 pre-final, 18 final.
     // The ponton is never built, so it holds the follow-up chapter 6, which no attraction plays on its own.
-    static readonly Row[] rows =
+    static readonly (int id, int scene, int price, int danger, string stem, string type, string relation, int slot)[] rows =
     {
-        new Row(0, 6, 0, 1, "Ponton", "AttrType_Base", "Relation_Self", 0),
-        new Row(1, 0, 5, 1, "Wheel", "AttrType_Family", "Relation_Friend"),
-        new Row(2, 2, 15, 2, "GhostTrain", "AttrType_Scary", "Relation_Family"),
-        new Row(3, 1, 20, 1, "Teacups", "AttrType_Family", "Relation_Love"),
-        new Row(4, 4, 25, 2, "Coaster", "AttrType_Thrill", "Relation_Friend"),
-        new Row(5, 5, 30, 1, "Carousel", "AttrType_Family", "Relation_Family"),
-        new Row(6, 3, 35, 3, "WaterSlide", "AttrType_Water", "Relation_Self"),
-        new Row(7, 7, 40, 2, "HauntedHouse", "AttrType_Scary", "Relation_Love"),
-        new Row(8, 8, 45, 1, "BumperCars", "AttrType_Thrill", "Relation_Friend"),
-        new Row(9, 9, 50, 2, "DropTower", "AttrType_Thrill", "Relation_Family"),
-        new Row(10, 10, 55, 3, "Mirrors", "AttrType_Scary", "Relation_Self"),
-        new Row(11, 11, 60, 1, "LogFlume", "AttrType_Water", "Relation_Love"),
-        new Row(12, 12, 65, 2, "PirateShip", "AttrType_Thrill", "Relation_Friend"),
-        new Row(13, 13, 70, 2, "Swings", "AttrType_Family", "Relation_Family"),
-        new Row(14, 14, 75, 3, "Circus", "AttrType_Show", "Relation_Self"),
-        new Row(15, 15, 80, 2, "Aquarium", "AttrType_Water", "Relation_Love"),
-        new Row(17, 17, 30, 3, "Giovanni", "AttrType_Show", "Relation_Friend"),
-        new Row(16, 18, 0, 3, "LastRide", "AttrType_Thrill", "Relation_Self"),
-        new Row(18, 16, 85, 1, "Lighthouse", "AttrType_Show", "Relation_Family"),
+        (0, 6, 0, 1, "Ponton", "AttrType_Base", "Relation_Self", 0),
+        (1, 0, 5, 1, "Wheel", "AttrType_Family", "Relation_Friend", -1),
+        (2, 2, 15, 2, "GhostTrain", "AttrType_Scary", "Relation_Family", -1),
+        (3, 1, 20, 1, "Teacups", "AttrType_Family", "Relation_Love", -1),
+        (4, 4, 25, 2, "Coaster", "AttrType_Thrill", "Relation_Friend", -1),
+        (5, 5, 30, 1, "Carousel", "AttrType_Family", "Relation_Family", -1),
+        (6, 3, 35, 3, "WaterSlide", "AttrType_Water", "Relation_Self", -1),
+        (7, 7, 40, 2, "HauntedHouse", "AttrType_Scary", "Relation_Love", -1),
+        (8, 8, 45, 1, "BumperCars", "AttrType_Thrill", "Relation_Friend", -1),
+        (9, 9, 50, 2, "DropTower", "AttrType_Thrill", "Relation_Family", -1),
+        (10, 10, 55, 3, "Mirrors", "AttrType_Scary", "Relation_Self", -1),
+        (11, 11, 60, 1, "LogFlume", "AttrType_Water", "Relation_Love", -1),
+        (12, 12, 65, 2, "PirateShip", "AttrType_Thrill", "Relation_Friend", -1),
+        (13, 13, 70, 2, "Swings", "AttrType_Family", "Relation_Family", -1),
+        (14, 14, 75, 3, "Circus", "AttrType_Show", "Relation_Self", -1),
+        (15, 15, 80, 2, "Aquarium", "AttrType_Water", "Relation_Love", -1),
+        (17, 17, 30, 3, "Giovanni", "AttrType_Show", "Relation_Friend", -1),
+        (16, 18, 0, 3, "LastRide", "AttrType_Thrill", "Relation_Self", -1),
+        (18, 16, 85, 1, "Lighthouse", "AttrType_Show", "Relation_Family", -1),
     };
 
-    public static AttractionData[] Attractions()
-    {
-        var res = new AttractionData[rows.Length];
-        for (int i = 0; i < rows.Length; i++)
-            res[i] = Attraction(rows[i]);
-        return res;
-    }
+    public static AttractionData[] Attractions() => Attractions(rows.Length);
 
     // The demo's park: the ponton and the first seven attractions (same ids and chapters).
-    public static AttractionData[] AttractionsDemo()
+    public static AttractionData[] AttractionsDemo() => Attractions(8);
+
+    // The first count rows.
+    static AttractionData[] Attractions(int count)
     {
-        var res = new AttractionData[8];
-        for (int i = 0; i < res.Length; i++)
-            res[i] = Attraction(rows[i]);
+        var res = new AttractionData[count];
+        for (int i = 0; i < count; i++)
+            res[i] = Attraction(i);
         return res;
     }
 
-    static AttractionData Attraction(Row r)
+    static AttractionData Attraction(int row)
     {
+        var r = rows[row];
         var a = ScriptableObject.CreateInstance<AttractionData>();
         a.name = "Attraction_" + r.stem;
         a.nameKey = "Attr_" + r.stem + "_Name";
@@ -105,7 +92,6 @@ public static class ParkContent
         d.nameKey = "Deco_" + stem + "_Name";
         d.descriptionKey = "Deco_" + stem + "_Desc";
         d.image = SceneKit.Sprite("deco_" + stem);
-        d.animator = null;
         d.sounds = SceneKit.Clips("sfx_deco_" + stem, 1, 1f);
         d.rarity = rarity;
         d.price = price;
@@ -175,7 +161,6 @@ public static class ParkContent
         d.name = key; // saved by name (gameData.debrisID)
         d.NameKey = key;
         d.image = SceneKit.Sprite(key.ToLowerInvariant());
-        d.customColor = Color.white;
         d.type = type;
         d.moveType = move;
         d.speed = speed;

@@ -10,7 +10,7 @@ using UnityEngine.InputSystem;
 
 // The start: builds the main scene, activates it, then reads the player's commands one a line
 // (from SCRIPT or standard input) and runs one frame after each.
-//   dotnet run --project host [-- --save DIR] [--seed N] [--set field=value ...] [--verbose] [SCRIPT]
+//   dotnet run --project host [-- --save DIR] [--seed N] [--set field=value ...] [SCRIPT]
 public static class Program
 {
     static readonly string[] Buttons = { "Submit", "Cancel", "TogglePauseMenu", "Pause", "Skip" };
@@ -32,12 +32,6 @@ public static class Program
                 else Console.WriteLine("error: --seed wants a number, not " + args[i]);
             }
             else if (a == "--set" && i + 1 < args.Length) sets.Add(args[++i]);
-            else if (a == "--verbose") Engine.printLogs = true;
-            else if (a == "--help" || a == "-h")
-            {
-                Console.WriteLine("usage: Host [--save DIR] [--seed N] [--set field=value ...] [--verbose] [SCRIPT]");
-                return 0;
-            }
             else if (a.StartsWith("--")) Console.WriteLine("error: unknown option " + a);
             else script = a;
         }
@@ -121,7 +115,6 @@ public static class Program
         switch (cmd)
         {
             case "quit":
-            case "exit":
                 return true;
             case "look":
                 Console.Write(Look.Describe());
@@ -207,7 +200,7 @@ public static class Program
     static int MouseButtonOf(string s)
     {
         s = s.ToLowerInvariant();
-        return s == "left" ? 0 : s == "right" ? 1 : s == "middle" ? 2 : -1;
+        return s == "left" ? 0 : s == "right" ? 1 : -1;
     }
 
     // --set field=value on the SettingsData asset, as one would in Unity's inspector.
@@ -264,15 +257,14 @@ public static class Program
                 all.Add(b);
         if (all.Count == 0)
         {
-            Console.WriteLine("error: no button " + arg + (Scan.ExistsHidden(name) ? " (" + name + " is not shown now)" : ""));
+            Console.WriteLine("error: no button " + arg + Hidden(name));
             return;
         }
         var clickable = all.FindAll(b => Scan.WhyNotClickable(b) == null);
         if (k > clickable.Count)
         {
-            Button first = all.Find(b => Scan.WhyNotClickable(b) != null);
-            if (first != null && k == 1)
-                Console.WriteLine("error: button " + name + " " + Scan.WhyNotClickable(first));
+            if (k == 1) // none is clickable: say why for the first
+                Console.WriteLine("error: button " + name + " " + Scan.WhyNotClickable(all[0]));
             else
                 Console.WriteLine("error: no button " + arg + " (" + clickable.Count + " clickable)");
             return;
@@ -293,7 +285,7 @@ public static class Program
         GameObject go = Scan.FindActive(name, k, ui: true);
         if (go == null)
         {
-            Console.WriteLine("error: no UI object " + arg + (Scan.ExistsHidden(name) ? " (" + name + " is not shown now)" : ""));
+            Console.WriteLine("error: no UI object " + arg + Hidden(name));
             return;
         }
         if (enter && Scan.FadeBlocks())
@@ -327,7 +319,7 @@ public static class Program
         GameObject go = Scan.FindActive(name, k, ui: true) ?? Scan.FindActive(name, k, ui: false);
         if (go == null)
         {
-            Console.WriteLine("error: no object " + arg + (Scan.ExistsHidden(name) ? " (" + name + " is not shown now)" : ""));
+            Console.WriteLine("error: no object " + arg + Hidden(name));
             return;
         }
         Vector3 pos;
@@ -369,6 +361,12 @@ public static class Program
         }
         drag.Trigger(InputActionPhase.Canceled);
         return Frame();
+    }
+
+    // What an error about a missing object adds when the object exists but is hidden.
+    static string Hidden(string name)
+    {
+        return Scan.ExistsHidden(name) ? " (" + name + " is not shown now)" : "";
     }
 
     static PointerEventData Pointer(Vector3 pos)

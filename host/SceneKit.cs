@@ -1,6 +1,7 @@
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 // What a Unity scene file would hold, built in code: small helpers that make the objects of the host's scenes.
@@ -45,6 +46,35 @@ public static class SceneKit
         if (onClick != null)
             b.onClick.AddListener(onClick);
         return b;
+    }
+
+    // The child text "Text" of a button made by Btn.
+    public static TextMeshProUGUI TextOf(Button b)
+    {
+        return b.transform.Find("Text").GetComponent<TextMeshProUGUI>();
+    }
+
+    // Makes a text show a localized label (in the park's font when parcFont).
+    public static AutoLocalizeLabel Localize(TextMeshProUGUI text, string key, bool parcFont = false)
+    {
+        var l = text.gameObject.AddComponent<AutoLocalizeLabel>();
+        l.label = text;
+        l.textKey = key;
+        l.parcFont = parcFont;
+        return l;
+    }
+
+    // Pointer enter / exit on a UI object, through an EventTrigger as a scene would wire it.
+    // (Lambdas that capture the object itself: a copy of a prefab calls its own copy.)
+    public static void OnHover(Component c, UnityAction<BaseEventData> enter, UnityAction<BaseEventData> exit)
+    {
+        var trigger = c.gameObject.AddComponent<EventTrigger>();
+        var onEnter = new EventTrigger.Entry { eventID = EventTriggerType.PointerEnter };
+        onEnter.callback.AddListener(enter);
+        var onExit = new EventTrigger.Entry { eventID = EventTriggerType.PointerExit };
+        onExit.callback.AddListener(exit);
+        trigger.triggers.Add(onEnter);
+        trigger.triggers.Add(onExit);
     }
 
     // Blank placeholder art and sound: a name, and for a clip a length.

@@ -4,12 +4,7 @@ using UnityEngine;
 
 public class AudioManager : MonoBehaviour
 {
-    private static AudioManager instance;
-
-    public static AudioManager Instance
-    {
-        get { return instance; }
-    }
+    public static AudioManager Instance;
 
     [Header("Musique")]
     public AudioSource BGMSource;
@@ -35,75 +30,15 @@ public class AudioManager : MonoBehaviour
 
     private void Awake()
     {
-        if (instance != null && instance != this)
-        {
-            Destroy(this.gameObject);
-            return;
-        }
-        instance = this;
+        Instance = this;
+    }
+
+    private float MusicVolume
+    {
+        get { return OptionMenu.Instance.gameData.musicVolume; }
     }
 
     #region Volumes
-    private float MusicVolume
-    {
-        get
-        {
-            if (OptionMenu.Instance == null || OptionMenu.Instance.gameData == null)
-            {
-                return 1f;
-            }
-            return OptionMenu.Instance.gameData.musicVolume;
-        }
-    }
-
-    private float SoundVolume
-    {
-        get
-        {
-            if (OptionMenu.Instance == null || OptionMenu.Instance.gameData == null)
-            {
-                return 1f;
-            }
-            return OptionMenu.Instance.gameData.soundEffectVolume;
-        }
-    }
-
-    private float FadingTime
-    {
-        get
-        {
-            if (OptionMenu.Instance == null || OptionMenu.Instance.baseSettings == null)
-            {
-                return 1f;
-            }
-            return OptionMenu.Instance.baseSettings.musicFadingTime;
-        }
-    }
-
-    // Every source that plays at the music volume (all of them but the sound effects).
-    private IEnumerable<AudioSource> MusicSources()
-    {
-        if (BGMSource != null) yield return BGMSource;
-        if (parcIntroSource != null) yield return parcIntroSource;
-        if (parcLoopSource != null) yield return parcLoopSource;
-        if (AmbiantSource != null) yield return AmbiantSource;
-        if (AdditionalAmbiantSources != null)
-        {
-            foreach (AudioSource source in AdditionalAmbiantSources)
-            {
-                if (source != null) yield return source;
-            }
-        }
-    }
-
-    private void ApplyMusicVolume()
-    {
-        foreach (AudioSource source in MusicSources())
-        {
-            source.volume = MusicVolume * fadeFactor;
-        }
-    }
-
     // A chapter's event changes the music's level (a part of the player's volume), smoothly.
     public void EventChangeVolume(float newVolume)
     {
@@ -121,11 +56,7 @@ public class AudioManager : MonoBehaviour
 
     private float FactorFor(float volume)
     {
-        if (MusicVolume <= 0f)
-        {
-            return 1f;
-        }
-        return Mathf.Clamp01(volume / MusicVolume);
+        return MusicVolume > 0f ? Mathf.Clamp01(volume / MusicVolume) : 1f;
     }
     #endregion
 
@@ -134,13 +65,6 @@ public class AudioManager : MonoBehaviour
     {
         CancelFade(BGMSource);
         fadeFactor = 1f;
-
-        if (clip == null)
-        {
-            BGMSource.Stop();
-            return;
-        }
-
         BGMSource.volume = MusicVolume;
         if (BGMSource.clip == clip && BGMSource.isPlaying)
         {
@@ -160,46 +84,35 @@ public class AudioManager : MonoBehaviour
     #region Sons
     public void PlaySound(AudioClip clip)
     {
-        if (clip == null || SoundSource == null)
+        if (clip == null)
         {
             return;
         }
-        SoundSource.volume = SoundVolume;
+        SoundSource.volume = OptionMenu.Instance.gameData.soundEffectVolume;
         SoundSource.PlayOneShot(clip);
     }
 
     public void PlayVoice(AudioClip[] voiceClips)
     {
-        if (muteVoice)
+        if (!muteVoice)
         {
-            return;
+            PlaySound(PickRandomSound(voiceClips));
         }
-        PlaySound(PickRandomSound(voiceClips));
     }
 
     public AudioClip PickRandomSound(AudioClip[] clips)
     {
-        if (clips == null || clips.Length == 0)
-        {
-            return null;
-        }
         return clips[Random.Range(0, clips.Length)];
     }
 
     // Sound effects and ambiences; the music stays (it is faded out by the callers).
     public void StopAllSounds()
     {
-        if (SoundSource != null)
-        {
-            SoundSource.Stop();
-        }
+        SoundSource.Stop();
         StopAmbiant();
-        if (AdditionalAmbiantSources != null)
+        for (int i = 0; i < AdditionalAmbiantSources.Length; i++)
         {
-            for (int i = 0; i < AdditionalAmbiantSources.Length; i++)
-            {
-                StopAdditionalAmbiant(i);
-            }
+            StopAdditionalAmbiant(i);
         }
     }
     #endregion
@@ -212,30 +125,17 @@ public class AudioManager : MonoBehaviour
 
     public void StopAmbiant()
     {
-        if (AmbiantSource == null)
-        {
-            return;
-        }
         CancelFade(AmbiantSource);
         AmbiantSource.Stop();
     }
 
     public void PlayAdditionalAmbiant(int id, AudioClip clip)
     {
-        if (AdditionalAmbiantSources == null || id < 0 || id >= AdditionalAmbiantSources.Length)
-        {
-            Debug.LogError("No additional ambiant source " + id);
-            return;
-        }
         PlayLooped(AdditionalAmbiantSources[id], clip);
     }
 
     public void StopAdditionalAmbiant(int id)
     {
-        if (AdditionalAmbiantSources == null || id < 0 || id >= AdditionalAmbiantSources.Length)
-        {
-            return;
-        }
         CancelFade(AdditionalAmbiantSources[id]);
         AdditionalAmbiantSources[id].Stop();
     }
@@ -243,13 +143,7 @@ public class AudioManager : MonoBehaviour
     private void PlayLooped(AudioSource source, AudioClip clip)
     {
         CancelFade(source);
-        source.Stop();
-        if (clip == null)
-        {
-            return;
-        }
         source.clip = clip;
-        source.loop = true;
         source.volume = MusicVolume * fadeFactor;
         source.Play();
     }
@@ -258,30 +152,17 @@ public class AudioManager : MonoBehaviour
     #region Fondus
     public void FadeIn(AudioSource source)
     {
-        if (source == null)
-        {
-            return;
-        }
         CancelFade(source);
-        if (!source.isPlaying && source.clip != null)
-        {
-            source.Play();
-        }
         fadeRoutines[source] = StartCoroutine(FadeRoutine(source, 0f, 1f, false));
     }
 
     public void FadeOut(AudioSource source)
     {
-        if (source == null)
-        {
-            return;
-        }
         CancelFade(source);
-        if (!source.isPlaying)
+        if (source.isPlaying)
         {
-            return;
+            fadeRoutines[source] = StartCoroutine(FadeRoutine(source, fadeFactor, 0f, true));
         }
-        fadeRoutines[source] = StartCoroutine(FadeRoutine(source, fadeFactor, 0f, true));
     }
 
     // Stops every fade and gives the music its full volume back.
@@ -289,52 +170,34 @@ public class AudioManager : MonoBehaviour
     {
         foreach (Coroutine routine in fadeRoutines.Values)
         {
-            if (routine != null)
-            {
-                StopCoroutine(routine);
-            }
+            StopCoroutine(routine);
         }
         fadeRoutines.Clear();
         fadeFactor = 1f;
-        ApplyMusicVolume();
+        OptionMenu.Instance.SetVolume();
     }
 
     private void CancelFade(AudioSource source)
     {
-        if (source == null)
-        {
-            return;
-        }
         Coroutine routine;
-        if (fadeRoutines.TryGetValue(source, out routine))
+        if (fadeRoutines.Remove(source, out routine))
         {
-            if (routine != null)
-            {
-                StopCoroutine(routine);
-            }
-            fadeRoutines.Remove(source);
+            StopCoroutine(routine);
         }
     }
 
     // Le temps réel : un fondu se termine même quand le jeu est en pause.
     private IEnumerator FadeRoutine(AudioSource source, float from, float to, bool stopAtEnd)
     {
-        float duration = FadingTime;
-        float time = 0f;
-        fadeFactor = from;
-        source.volume = MusicVolume * fadeFactor;
-
-        while (time < duration)
+        float duration = OptionMenu.Instance.baseSettings.musicFadingTime;
+        for (float time = 0f; time < duration; time += Time.unscaledDeltaTime)
         {
-            yield return null;
-            time += Time.unscaledDeltaTime;
-            fadeFactor = Mathf.Lerp(from, to, Mathf.Clamp01(time / duration));
+            fadeFactor = Mathf.Lerp(from, to, time / duration);
             source.volume = MusicVolume * fadeFactor;
+            yield return null;
         }
-
         fadeFactor = to;
         source.volume = MusicVolume * fadeFactor;
-        fadeRoutines.Remove(source);
 
         if (stopAtEnd)
         {

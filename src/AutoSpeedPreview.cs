@@ -31,8 +31,6 @@ public class AutoSpeedPreview : MonoBehaviour
 
     public void Hide()
     {
-        StopAllCoroutines();
-        CancelInvoke();
         gameObject.SetActive(false);
     }
 }

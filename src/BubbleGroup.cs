@@ -13,16 +13,6 @@ public class BubbleGroup : MonoBehaviour
 
     private bool frozen = false;
 
-    public RectTransform rectTransform
-    {
-        get { return (RectTransform)transform; }
-    }
-
-    public bool isFrozen
-    {
-        get { return frozen; }
-    }
-
     public void Add(TextBubble bubble, int siblingIndex = -1)
     {
         bubble.container = this;
@@ -31,7 +21,7 @@ public class BubbleGroup : MonoBehaviour
         if (siblingIndex >= 0)
         {
             bubble.transform.SetSiblingIndex(siblingIndex);
-            bubbles.Insert(Mathf.Min(siblingIndex, bubbles.Count), bubble);
+            bubbles.Insert(siblingIndex, bubble);
         }
         else
         {
@@ -43,10 +33,7 @@ public class BubbleGroup : MonoBehaviour
     public void Remove(TextBubble bubble)
     {
         bubbles.Remove(bubble);
-        if (bubble != null && bubble.container == this)
-        {
-            bubble.container = null;
-        }
+        bubble.container = null;
         Arrange();
     }
 
@@ -71,45 +58,31 @@ public class BubbleGroup : MonoBehaviour
 
     // Empile les bulles, centrées sur le groupe, dans l'ordre de la liste (pas celui des enfants : une bulle survolée
     // passe devant les autres sans changer de place).
-    public void Arrange()
+    private void Arrange()
     {
-        List<RectTransform> children = new List<RectTransform>();
-        List<float> heights = new List<float>();
-        float total = 0f;
-
+        float total = -spacing;
         foreach (TextBubble bubble in bubbles)
         {
-            if (bubble == null || !bubble.gameObject.activeSelf)
+            if (bubble.gameObject.activeSelf)
             {
-                continue;
+                total += HeightOf(bubble) + spacing;
             }
-            RectTransform child = (RectTransform)bubble.transform;
-            float height = HeightOf(child);
-            children.Add(child);
-            heights.Add(height);
-            total += height;
         }
-        if (children.Count == 0)
-        {
-            return;
-        }
-        total += spacing * (children.Count - 1);
 
         float y = total / 2f;
-        for (int i = 0; i < children.Count; i++)
+        foreach (TextBubble bubble in bubbles)
         {
-            children[i].localPosition = new Vector3(0f, y - heights[i] / 2f, 0f);
-            y -= heights[i] + spacing;
+            if (bubble.gameObject.activeSelf)
+            {
+                float height = HeightOf(bubble);
+                bubble.transform.localPosition = new Vector3(0f, y - height / 2f, 0f);
+                y -= height + spacing;
+            }
         }
     }
 
-    private float HeightOf(RectTransform child)
+    private float HeightOf(TextBubble bubble)
     {
-        LayoutElement element = child.GetComponent<LayoutElement>();
-        if (element != null && element.preferredHeight > 0)
-        {
-            return element.preferredHeight;
-        }
-        return child.rect.height;
+        return bubble.GetComponent<LayoutElement>().preferredHeight;
     }
 }

@@ -18,32 +18,19 @@ public class ChapterSelectionEntry : MonoBehaviour
         scene = sceneData;
         gameObject.SetActive(true);
         nameLabel.text = Localization_Manager.Get_Text(scene.nameKey);
-        UpdateThumbnail();
     }
 
     public void SetUnlocked(bool isUnlocked)
     {
         unlocked = isUnlocked;
-        UpdateThumbnail();
-        if (lockedIcon != null)
-        {
-            lockedIcon.SetActive(!unlocked);
-        }
-    }
-
-    private void UpdateThumbnail()
-    {
-        if (scene == null || thumbnail == null)
-        {
-            return;
-        }
         thumbnail.sprite = unlocked ? scene.sceneThumbnail : scene.sceneThumbnailLocked;
+        lockedIcon.SetActive(!unlocked);
     }
 
     // Wired to the entry's Button.
     public void OnClick()
     {
-        if (scene == null || !unlocked || GameManager.Instance.UI.isFading)
+        if (!unlocked || GameManager.Instance.UI.isFading)
         {
             return;
         }

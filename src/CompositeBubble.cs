@@ -10,8 +10,6 @@ public class CompositeBubble : MonoBehaviour
     // Tourne autour du centre de la bulle ; la queue est dessous (vers le bas quand l'angle vaut 0).
     public RectTransform tailPivot;
 
-    private bool _hasTail = true;
-
     public RectTransform rectTransform
     {
         get { return (RectTransform)transform; }
@@ -19,50 +17,22 @@ public class CompositeBubble : MonoBehaviour
 
     public bool hasTail
     {
-        get { return _hasTail; }
-        set
-        {
-            _hasTail = value;
-            if (tail != null)
-            {
-                tail.gameObject.SetActive(value && tail.sprite != null);
-            }
-        }
+        set { tail.gameObject.SetActive(value); }
     }
 
     public Sprite bodySprite
     {
-        get { return body != null ? body.sprite : null; }
-        set
-        {
-            if (body != null)
-            {
-                body.sprite = value;
-            }
-        }
+        set { body.sprite = value; }
     }
 
     public Sprite tailSprite
     {
-        get { return tail != null ? tail.sprite : null; }
-        set
-        {
-            if (tail != null)
-            {
-                tail.sprite = value;
-                tail.gameObject.SetActive(_hasTail && value != null);
-            }
-        }
+        set { tail.sprite = value; }
     }
 
     // angle in degrees, from "down" towards the speaker (see TextBubble.UpdateTailAngle)
     public void SetRotation(float angle)
     {
-        RectTransform pivot = tailPivot != null ? tailPivot : (tail != null ? tail.rectTransform : null);
-        if (pivot == null)
-        {
-            return;
-        }
-        pivot.localRotation = Quaternion.Euler(0f, 0f, angle);
+        tailPivot.localRotation = Quaternion.Euler(0f, 0f, angle);
     }
 }

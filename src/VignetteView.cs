@@ -17,7 +17,7 @@ public class VignetteView : UIView
 
     [Header("Bubbles")]
     public GameObject bubblePrefab;
-    // parent des groupes de bulles (sceneRootRT par défaut)
+    // parent des groupes de bulles
     public RectTransform bubbleContainer;
     // de la tête du personnage à sa bulle
     public Vector3 bubbleOffset = new Vector3(0, 250, 0);
@@ -41,7 +41,6 @@ public class VignetteView : UIView
     private Dictionary<int, int> previousImages = new Dictionary<int, int>();
     private Coroutine shakeRoutine;
     private Vector3 sceneRootBasePosition;
-    private bool sceneRootBaseKnown = false;
     private bool pauseRequested = false;
     private List<TextBubble> checkedChoices;
     private int checkedConsumed;
@@ -119,7 +118,7 @@ public class VignetteView : UIView
     private bool CanAdvance()
     {
         List<TextBubble> bubbles = inkManager.bubbleInstances;
-        if (bubbles == null || bubbles.Count == 0 || bubbles[0] == null)
+        if (bubbles == null || bubbles.Count == 0)
         {
             return false;
         }
@@ -131,7 +130,7 @@ public class VignetteView : UIView
     {
         yield return new WaitForEndOfFrame();
 
-        if (!inkManager.isAwaitingChoice || GameManager.Instance.lockPulse || inkManager.bubbleInstances == null)
+        if (!inkManager.isAwaitingChoice || GameManager.Instance.lockPulse)
         {
             yield break;
         }
@@ -139,7 +138,7 @@ public class VignetteView : UIView
         int consumed = 0;
         foreach (TextBubble bubble in inkManager.bubbleInstances)
         {
-            if (bubble != null && bubble.consumed)
+            if (bubble.consumed)
             {
                 consumed++;
             }
@@ -153,7 +152,7 @@ public class VignetteView : UIView
         }
         foreach (TextBubble bubble in inkManager.bubbleInstances)
         {
-            if (bubble != null && bubble.isChoice)
+            if (bubble.isChoice)
             {
                 bubble.MissClicPulse();
             }
@@ -193,11 +192,7 @@ public class VignetteView : UIView
         DeleteBubbles();
         DisplayTutoAction(false);
 
-        if (loveBar != null)
-        {
-            loveBar.gameObject.SetActive(false);
-        }
-
+        loveBar.gameObject.SetActive(false);
         StopShake();
 
         previousImages.Clear();
@@ -208,15 +203,12 @@ public class VignetteView : UIView
             characters[i].color = Color.white;
         }
 
-        if (neilBackgroundImage != null)
+        LeanTween.cancel(neilBackgroundImage.gameObject);
+        if (inkManager.neilBasePosition != Vector3.zero)
         {
-            LeanTween.cancel(neilBackgroundImage.gameObject);
-            if (inkManager.neilBasePosition != Vector3.zero)
-            {
-                neilBackgroundImage.rectTransform.position = inkManager.neilBasePosition;
-            }
-            neilBackgroundImage.gameObject.SetActive(false);
+            neilBackgroundImage.rectTransform.position = inkManager.neilBasePosition;
         }
+        neilBackgroundImage.gameObject.SetActive(false);
 
         // le tag "novoice" ne vaut que pour un chapitre
         AudioManager.Instance.muteVoice = false;
@@ -225,18 +217,7 @@ public class VignetteView : UIView
     public void ChangeCharacterImage(string characterName, int id, bool fade, float time)
     {
         int slot = GameManager.Instance.GetCurrentCharacterSlotID(characterName);
-        if (slot < 0 || slot >= characters.Length)
-        {
-            return;
-        }
-
         CharacterData data = GameManager.Instance.currentSceneData.characters[slot];
-        if (id < 0 || id >= data.charaLayers.Length)
-        {
-            Debug.LogError("No image " + id + " for " + characterName);
-            return;
-        }
-
         Image image = characters[slot];
         bool changed = image.sprite != data.charaLayers[id];
         previousImages[slot] = GameManager.Instance.characters_state[slot];
@@ -280,7 +261,6 @@ public class VignetteView : UIView
     {
         StopShake();
         sceneRootBasePosition = sceneRootRT.localPosition;
-        sceneRootBaseKnown = true;
         shakeRoutine = StartCoroutine(ShakeRoutine(strength));
     }
 
@@ -304,29 +284,19 @@ public class VignetteView : UIView
         {
             StopCoroutine(shakeRoutine);
             shakeRoutine = null;
-        }
-        if (sceneRootBaseKnown)
-        {
             sceneRootRT.localPosition = sceneRootBasePosition;
         }
     }
 
     public void UpdateLoveBar(int love)
     {
-        if (loveBar == null)
-        {
-            return;
-        }
         loveBar.gameObject.SetActive(true);
-        loveBar.fillAmount = maxLove > 0 ? Mathf.Clamp01(love / (float)maxLove) : 0f;
+        loveBar.fillAmount = Mathf.Clamp01(love / (float)maxLove);
     }
 
     public void DisplayTutoAction(bool show)
     {
-        if (tutoAction != null)
-        {
-            tutoAction.SetActive(show);
-        }
+        tutoAction.SetActive(show);
     }
     #endregion
 
@@ -335,11 +305,6 @@ public class VignetteView : UIView
     public Vector3 GetSpeakerPosition(string characterName)
     {
         int slot = GameManager.Instance.GetCurrentCharacterSlotID(characterName);
-        if (slot < 0 || slot >= characters.Length)
-        {
-            return Vector3.zero;
-        }
-
         RectTransform character = characters[slot].rectTransform;
         Vector3 position = sceneRootRT.InverseTransformPoint(character.position);
         position.y += character.rect.height / 4f;
@@ -350,19 +315,10 @@ public class VignetteView : UIView
     // Where the speaker's bubbles go, in sceneRootRT's space: above the head, kept inside the scene.
     public Vector3 GetBubblePosition(string characterName)
     {
-        int slot = GameManager.Instance.GetCurrentCharacterSlotID(characterName);
-        if (slot < 0 || slot >= characters.Length)
-        {
-            return new Vector3(0, 300, 0);
-        }
-
         Vector3 position = GetSpeakerPosition(characterName) + bubbleOffset;
         Rect area = sceneRootRT.rect;
-        if (area.width > 2 * bubbleMargin.x && area.height > 2 * bubbleMargin.y)
-        {
-            position.x = Mathf.Clamp(position.x, area.xMin + bubbleMargin.x, area.xMax - bubbleMargin.x);
-            position.y = Mathf.Clamp(position.y, area.yMin + bubbleMargin.y, area.yMax - bubbleMargin.y);
-        }
+        position.x = Mathf.Clamp(position.x, area.xMin + bubbleMargin.x, area.xMax - bubbleMargin.x);
+        position.y = Mathf.Clamp(position.y, area.yMin + bubbleMargin.y, area.yMax - bubbleMargin.y);
         return position;
     }
     #endregion
@@ -378,16 +334,15 @@ public class VignetteView : UIView
         for (int i = 0; i < list.Count; i++)
         {
             TextBubble bubble = list[i];
-            if (bubble == null || bubble.container != null)
+            if (bubble.container != null)
             {
                 continue;
             }
 
-            TextBubble replaced = i < shownBubbles.Count ? shownBubbles[i] : null;
-            bool flip = inkManager.bubbleFlip && inkManager.lastChoiceSelected == i;
-            if (flip && replaced != null && replaced != bubble && replaced.container != null)
+            if (inkManager.bubbleFlip && inkManager.lastChoiceSelected == i && i < shownBubbles.Count && shownBubbles[i].container != null)
             {
                 // bubble flip : la nouvelle bulle prend la place de celle qui a été cliquée
+                TextBubble replaced = shownBubbles[i];
                 BubbleGroup group = replaced.container;
                 int index = group.bubbles.IndexOf(replaced);
                 group.Remove(replaced);
@@ -421,12 +376,9 @@ public class VignetteView : UIView
         }
         for (int i = bubbleGroups.Count - 1; i >= 0; i--)
         {
-            if (bubbleGroups[i] == null || bubbleGroups[i].bubbles.Count == 0)
+            if (bubbleGroups[i].bubbles.Count == 0)
             {
-                if (bubbleGroups[i] != null)
-                {
-                    Destroy(bubbleGroups[i].gameObject);
-                }
+                Destroy(bubbleGroups[i].gameObject);
                 bubbleGroups.RemoveAt(i);
             }
         }
@@ -451,9 +403,8 @@ public class VignetteView : UIView
 
     private BubbleGroup CreateGroup(Vector3 position)
     {
-        RectTransform parent = bubbleContainer != null ? bubbleContainer : sceneRootRT;
         GameObject groupObject = new GameObject("BubbleGroup", typeof(RectTransform));
-        groupObject.transform.SetParent(parent, false);
+        groupObject.transform.SetParent(bubbleContainer, false);
         groupObject.transform.position = sceneRootRT.TransformPoint(position);
         BubbleGroup group = groupObject.AddComponent<BubbleGroup>();
         bubbleGroups.Add(group);
@@ -464,20 +415,9 @@ public class VignetteView : UIView
     {
         foreach (BubbleGroup group in bubbleGroups)
         {
-            if (group != null)
-            {
-                Destroy(group.gameObject);
-            }
+            Destroy(group.gameObject);
         }
         bubbleGroups.Clear();
-
-        foreach (TextBubble bubble in shownBubbles)
-        {
-            if (bubble != null && bubble.container == null)
-            {
-                Destroy(bubble.gameObject);
-            }
-        }
         shownBubbles.Clear();
     }
 
@@ -487,7 +427,7 @@ public class VignetteView : UIView
         List<TextBubble> available = new List<TextBubble>();
         foreach (TextBubble bubble in shownBubbles)
         {
-            if (bubble != null && bubble.container != null && !bubble.consumed && bubble.button.interactable)
+            if (bubble.container != null && !bubble.consumed && bubble.button.interactable)
             {
                 available.Add(bubble);
             }

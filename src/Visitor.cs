@@ -13,7 +13,7 @@ public class Visitor : MonoBehaviour
     public Vector2 visitTime = new Vector2(2f, 6f);
 
     [Header("Talk")]
-    public string[] lineKeys = { "VisitorLine1", "VisitorLine2", "VisitorLine3", "VisitorLine4" };
+    public string[] lineKeys;
     public AudioClip[] talkSounds;
     public float talkTime = 3f;
 
@@ -32,34 +32,21 @@ public class Visitor : MonoBehaviour
 
     public void Init()
     {
-        if (appearances != null && appearances.Length > 0)
-        {
-            _sRenderer.sprite = appearances[Random.Range(0, appearances.Length)];
-        }
-
-        paused = false;
-        talkTimer = 0f;
+        _sRenderer.sprite = appearances[Random.Range(0, appearances.Length)];
 
         // commence devant une attraction, puis part vers une autre
-        if (!HasAttractionToVisit())
+        if (HasAttractionToVisit())
         {
-            walking = false;
-            return;
+            transform.position = PickDestination();
+            waitTimer = Random.Range(0f, visitTime.y);
         }
-        transform.position = PickDestination();
-        waitTimer = Random.Range(0f, visitTime.y);
-        walking = false;
     }
 
     private bool HasAttractionToVisit()
     {
-        if (ParcManager.Instance == null || ParcManager.Instance.slots == null)
-        {
-            return false;
-        }
         foreach (ParcSlot slot in ParcManager.Instance.slots)
         {
-            if (slot != null && slot.currentAttraction != null)
+            if (slot.currentAttraction != null)
             {
                 return true;
             }
@@ -84,7 +71,7 @@ public class Visitor : MonoBehaviour
     private bool IsStopped()
     {
         ParcManager parc = ParcManager.Instance;
-        return paused || parc == null || parc.parcAnimationPaused || parc.memoryMenuOpen || GameManager.Instance.gamePaused;
+        return paused || parc.parcAnimationPaused || parc.memoryMenuOpen || GameManager.Instance.gamePaused;
     }
 
     public void Update()
@@ -117,7 +104,7 @@ public class Visitor : MonoBehaviour
         }
 
         Vector3 position = transform.position;
-        if (target.x != position.x && _sRenderer != null)
+        if (target.x != position.x)
         {
             _sRenderer.flipX = target.x < position.x;
         }
@@ -133,7 +120,7 @@ public class Visitor : MonoBehaviour
     // Le visiteur s'arrête et dit une petite phrase, dans la bulle des visiteurs du parc.
     public void OnClic()
     {
-        if (lineKeys == null || lineKeys.Length == 0 || isTalking)
+        if (isTalking)
         {
             return;
         }
