@@ -74,11 +74,11 @@ public static class ParcSceneBuilder
         ui.visitorHUDLabel = Txt(h, "visitorHUDLabel", "", -420, 490, 180, 60);
         ui.dateHUDLabel = Txt(h, "dateHUDLabel", "", 0, 490, 400, 60);
 
-        ui.journalButton = (RectTransform)Btn(h, "journalButton", () => ClickJournal(ui), "", 700, 490, 90, 90).transform;
-        ui.settingsButton = (RectTransform)Btn(h, "settingsButton", () => ClickSettings(ui), "", 840, 490, 90, 90).transform;
-        ui.buildButton = (RectTransform)Btn(h, "buildButton", () => ClickBuild(ui), "ParcButtonBuild", -800, -440, 180, 160).transform;
-        ui.decoButton = (RectTransform)Btn(h, "decoButton", () => ClickDeco(ui), "ParcButtonDeco", -560, -440, 180, 160).transform;
-        var pause = Btn(h, "pauseButton", () => ClickPause(ui), "", 830, -450, 130, 130);
+        ui.journalButton = (RectTransform)Btn(h, "journalButton", null, "", 700, 490, 90, 90).transform;
+        ui.settingsButton = (RectTransform)Btn(h, "settingsButton", null, "", 840, 490, 90, 90).transform;
+        ui.buildButton = (RectTransform)Btn(h, "buildButton", null, "ParcButtonBuild", -800, -440, 180, 160).transform;
+        ui.decoButton = (RectTransform)Btn(h, "decoButton", null, "ParcButtonDeco", -560, -440, 180, 160).transform;
+        var pause = Btn(h, "pauseButton", null, "", 830, -450, 130, 130);
         ui.pauseButton = (RectTransform)pause.transform;
 
         ui.speedButtonRegularSprites = SceneKit.Sprites("hud_speed_button", 2); // 0: paused, 1: playing
@@ -107,11 +107,11 @@ public static class ParcSceneBuilder
         ui.memoryLabel = Txt(b, "memoryLabel", "", -180, -210, 360, 60);
         ui.priceLabel = Txt(b, "priceLabel", "", 200, -210, 200, 60);
         ui.newLabel = Txt(b, "newLabel", "", 380, 320, 120, 50);
-        ui.previousButton = Btn(b, "previousButton", () => ClickPrevious(ui), "", -440, 0, 100, 140);
-        ui.nextButton = Btn(b, "nextButton", () => ClickNext(ui), "", 440, 0, 100, 140);
-        ui.validateSelectionButton = Btn(b, "validateSelectionButton", () => ClickStartBuild(ui), "ParcButtonBuy", 120, -310, 280, 90);
-        ui.triggerWarningButton = Btn(b, "triggerWarningButton", () => ClickTriggerWarning(ui), "", -220, -310, 110, 110);
-        ui.crossAttractionButton = Btn(b, "crossAttractionButton", () => ClickClose(ui), "", 450, 330, 70, 70);
+        ui.previousButton = Btn(b, "previousButton", null, "", -440, 0, 100, 140);
+        ui.nextButton = Btn(b, "nextButton", null, "", 440, 0, 100, 140);
+        ui.validateSelectionButton = Btn(b, "validateSelectionButton", null, "ParcButtonBuy", 120, -310, 280, 90);
+        ui.triggerWarningButton = Btn(b, "triggerWarningButton", null, "", -220, -310, 110, 110);
+        ui.crossAttractionButton = Btn(b, "crossAttractionButton", null, "", 450, 330, 70, 70);
         ui.tutoWarningArrow = Img(b, "tutoWarningArrow", "tuto_arrow_left_0", -110, -310, 80, 80);
         ui.tutoWarningArrow.gameObject.SetActive(false);
         ui.previousButtonTransform = (RectTransform)ui.previousButton.transform;
@@ -135,10 +135,10 @@ public static class ParcSceneBuilder
         ui.decoDescriptionLabel = Txt(d, "decoDescriptionLabel", "", 0, -90, 760, 120);
         ui.incomeLabel = Txt(d, "incomeLabel", "", -180, -210, 360, 60);
         ui.decoPriceLabel = Txt(d, "decoPriceLabel", "", 200, -210, 200, 60);
-        ui.decoPreviousButton = Btn(d, "decoPreviousButton", () => ClickPreviousDeco(ui), "", -440, 0, 100, 140);
-        ui.decoNextButton = Btn(d, "decoNextButton", () => ClickNextDeco(ui), "", 440, 0, 100, 140);
-        ui.decoValidateSelectionButton = Btn(d, "decoValidateSelectionButton", () => ClickStartBuildDeco(ui), "ParcButtonBuy", 0, -310, 280, 90);
-        ui.crossDecoButton = Btn(d, "crossDecoButton", () => ClickClose(ui), "", 450, 330, 70, 70);
+        ui.decoPreviousButton = Btn(d, "decoPreviousButton", null, "", -440, 0, 100, 140);
+        ui.decoNextButton = Btn(d, "decoNextButton", null, "", 440, 0, 100, 140);
+        ui.decoValidateSelectionButton = Btn(d, "decoValidateSelectionButton", null, "ParcButtonBuy", 0, -310, 280, 90);
+        ui.crossDecoButton = Btn(d, "crossDecoButton", null, "", 450, 330, 70, 70);
         ui.decoPreviousButtonTransform = (RectTransform)ui.decoPreviousButton.transform;
         ui.decoNextButtonTransform = (RectTransform)ui.decoNextButton.transform;
         ui.decoStartBuildTransform = (RectTransform)ui.decoValidateSelectionButton.transform;
@@ -151,8 +151,8 @@ public static class ParcSceneBuilder
         Transform v = validation.transform;
         Img(v, "validationBackground", "parc_validation_window", 0, 0, 700, 260);
         ui.validationSentance = Txt(v, "validationSentance", "", 0, 60, 640, 80);
-        ui.validationMenuYes = (RectTransform)Btn(v, "validationMenuYes", () => ClickYes(ui), "ButtonYes", -150, -60, 220, 90).transform;
-        ui.validationMenuNo = (RectTransform)Btn(v, "validationMenuNo", () => ClickNo(ui), "ButtonNo", 150, -60, 220, 90).transform;
+        ui.validationMenuYes = (RectTransform)Btn(v, "validationMenuYes", null, "ButtonYes", -150, -60, 220, 90).transform;
+        ui.validationMenuNo = (RectTransform)Btn(v, "validationMenuNo", null, "ButtonNo", 150, -60, 220, 90).transform;
         validation.SetActive(false);
 
         // ---- memory screen ----
@@ -163,7 +163,7 @@ public static class ParcSceneBuilder
         SceneKit.Localize(Txt(m, "memoryTitle", "", 0, 380, 1000, 80), "MemoryUnlocked", true);
         ui.memoryIcon = Img(m, "memoryIcon", null, 0, 100, 300, 300);
         ui.memoryName = Txt(m, "memoryName", "", 0, -120, 1000, 80);
-        ui.memoryButton = (RectTransform)Btn(m, "memoryButton", () => ClickMemory(ui), "ParcButtonMemory", 0, -320, 320, 100).transform;
+        ui.memoryButton = (RectTransform)Btn(m, "memoryButton", null, "ParcButtonMemory", 0, -320, 320, 100).transform;
         memory.SetActive(false);
 
         // ---- unlock window ----
@@ -194,8 +194,8 @@ public static class ParcSceneBuilder
         ui.focusImage = Img(f, "focusImage", null, 0, 80, 400, 260);
         ui.focusDescriptionLabel = Txt(f, "focusDescriptionLabel", "", 0, -110, 760, 120);
         ui.focusMemoryLabel = Txt(f, "focusMemoryLabel", "", 0, -210, 760, 60);
-        ui.focusHistoryButton = Btn(f, "focusHistoryButton", () => ClickFocusJournal(ui), "ParcButtonJournal", -160, -310, 260, 90);
-        ui.focusValidateButton = Btn(f, "focusValidateButton", () => ClickFocusOk(ui), "ButtonOk", 160, -310, 260, 90);
+        ui.focusHistoryButton = Btn(f, "focusHistoryButton", null, "ParcButtonJournal", -160, -310, 260, 90);
+        ui.focusValidateButton = Btn(f, "focusValidateButton", null, "ButtonOk", 160, -310, 260, 90);
         ui.focusHistoryButtonTransform = (RectTransform)ui.focusHistoryButton.transform;
         ui.focusValidateButtonTransform = (RectTransform)ui.focusValidateButton.transform;
         focus.SetActive(false);
@@ -238,110 +238,6 @@ public static class ParcSceneBuilder
         view.defaultSelection = ui.buildButton.gameObject;
         root.SetActive(false);
         return view;
-    }
-
-    // ---- what the park's buttons do when clicked through the EventSystem ----
-    // In the park the game itself reads the pointer (ParcManager.Update: the cursor over a button, then a click);
-    // a click on a button goes the same way: it does what ParcManager.Update does for that button, under its conditions.
-
-    static ParcManager PM { get { return ParcManager.Instance; } }
-
-    static bool HudClickable(ParcUIManager ui)
-    {
-        var pm = PM;
-        return pm != null && (pm.state == Parc_State.NONE) && !pm.memoryMenuOpen && !ui.focusUI.gameObject.activeSelf
-            && !GameManager.Instance.gamePaused && ParcCameraManager.Instance.canClick;
-    }
-
-    static void ClickBuild(ParcUIManager ui)
-    {
-        if (!HudClickable(ui)) return;
-        if (PM.inTutoCam) PM.ShowAdvisor(PM.advisorData.tutoCamFail, "");
-        else if (PM.inTutoDeco) PM.ShowAdvisor(PM.advisorData.tutoDecoClick, "");
-        else ui.OpenBuildUI();
-    }
-
-    static void ClickDeco(ParcUIManager ui)
-    {
-        if (!HudClickable(ui) || OptionMenu.Instance.gameData.currentDay >= PM.endingDay) return;
-        ui.OpenDecoUI();
-    }
-
-    static void ClickPause(ParcUIManager ui)
-    {
-        if (PM == null) return;
-        bool open = PM.state == Parc_State.NONE || PM.state == Parc_State.PLACEMENT || PM.state == Parc_State.DECOPLACEMENT;
-        if (!open || GameManager.Instance.gamePaused || PM.memoryMenuOpen || ui.focusUI.gameObject.activeSelf) return;
-        PM.ParcAnimationPause();
-    }
-
-    static void ClickJournal(ParcUIManager ui)
-    {
-        if (!HudClickable(ui)) return;
-        ui.OpenJournal(-1);
-    }
-
-    static void ClickSettings(ParcUIManager ui)
-    {
-        var pm = PM;
-        if (pm == null || GameManager.Instance.gamePaused) return;
-        // From the HUD, and while the advisor talks (ParcManager.Update allows both).
-        if (pm.state == Parc_State.ADVISOR && (ui.buildUI.gameObject.activeSelf || ui.decoUI.gameObject.activeSelf)) return;
-        if (pm.state != Parc_State.ADVISOR && !HudClickable(ui)) return;
-        ui.OpenSettings();
-    }
-
-    static bool InSelection()
-    {
-        return PM != null && PM.state == Parc_State.SELECTION;
-    }
-
-    static void ClickPrevious(ParcUIManager ui) { if (InSelection() && !PM.inTutoWarning) ui.PreviousPage(); }
-    static void ClickNext(ParcUIManager ui) { if (InSelection() && !PM.inTutoWarning) ui.NextPage(); }
-    static void ClickPreviousDeco(ParcUIManager ui) { if (InSelection()) ui.PreviousPageDeco(); }
-    static void ClickNextDeco(ParcUIManager ui) { if (InSelection()) ui.NextPageDeco(); }
-    static void ClickClose(ParcUIManager ui) { if (InSelection()) ui.ReturnToHud(); }
-
-    static void ClickStartBuild(ParcUIManager ui)
-    {
-        if (!InSelection() || PM.inTutoWarning) return;
-        GameManager.Instance.LockInput();
-        ui.StartBuilding();
-    }
-
-    static void ClickStartBuildDeco(ParcUIManager ui)
-    {
-        if (!InSelection()) return;
-        GameManager.Instance.LockInput();
-        ui.StartBuildingDecoration();
-    }
-
-    static void ClickTriggerWarning(ParcUIManager ui)
-    {
-        if (!InSelection()) return;
-        GameManager.Instance.LockInput();
-        ui.OpenTriggerWarningUI();
-    }
-
-    static void ClickYes(ParcUIManager ui) { if (PM != null && PM.state == Parc_State.VALIDATION) ui.YesBuild(); }
-    static void ClickNo(ParcUIManager ui) { if (PM != null && PM.state == Parc_State.VALIDATION) ui.NoBuild(); }
-
-    static void ClickMemory(ParcUIManager ui)
-    {
-        if (PM != null && PM.memoryMenuOpen) ui.SelectMemory();
-    }
-
-    static void ClickFocusOk(ParcUIManager ui)
-    {
-        if (PM == null || !ui.focusUI.gameObject.activeSelf) return;
-        ui.ReturnToHud();
-    }
-
-    static void ClickFocusJournal(ParcUIManager ui)
-    {
-        if (PM == null || !ui.focusUI.gameObject.activeSelf) return;
-        ui.ReturnToHud();
-        ui.OpenJournal(ui.focusAttraction.sceneID);
     }
 
     // ======================================================================

@@ -272,6 +272,16 @@ public static class Program
         Button target = clickable[k - 1];
         Vector3 pos = Scan.ScreenPosition(target.gameObject);
         HostInput.SetMousePosition(pos);
+        // The park's buttons are read by the game itself (its cursor over a button, then the mouse button):
+        // the pointer goes there, then the left button is pressed.
+        if (target.GetComponentInParent<ParcUIManager>() != null)
+        {
+            if (Frame()) return;
+            HostInput.MouseButton(0, true);
+            if (Frame()) return;
+            HostInput.MouseButton(0, false);
+            return;
+        }
         ExecuteEvents.Execute(target.gameObject, Pointer(pos), ExecuteEvents.pointerClickHandler);
     }
 

@@ -33,12 +33,13 @@ public class ModeTests
         Assert.Contains("state: mainMenu", looks[3]);
     }
 
-    // Buys the ride shown after `nexts` clicks on next in the build window (open, or opened first) and plays to its chapter.
+    // Buys the ride shown after `nexts` clicks on next in the build window (open, or opened first) and plays to its chapter;
+    // a slot off screen is pointed at twice: the view scrolls towards it first.
     static string Build(int nexts, int slot, bool open = true)
     {
         var s = open ? "click buildButton\nwait 1\n" : "";
         for (int i = 0; i < nexts; i++) s += "click nextButton\nwait 0.5\n";
-        return s + "click validateSelectionButton\nwait 2\npoint slot" + slot + "\ntap left\nwait 2\nclick validationMenuYes\nwait 2\n" +
+        return s + "click validateSelectionButton\nwait 2\npoint slot" + slot + "\nwait 0.5\npoint slot" + slot + "\ntap left\nwait 2\nclick validationMenuYes\nwait 2\n" +
             EndTests.Taps(3, "1") + "wait 11\n";
     }
 

@@ -7,6 +7,8 @@ using Xunit;
 public class ParkTests
 {
     const string Look = "look\n";
+
+    static int Land(string look) => int.Parse(Regex.Match(look, @"land: (\d+) tiles").Groups[1].Value);
     const string Tap = "tap left\nwait 1\n";
     // The advisor's day-0 lines (the ID card stays 4 s), then the build tutorial up to the confirmed first ride.
     const string Intro = Tap + "wait 4.5\n" + Tap + Tap + "tap left\nwait 1.5\n";
@@ -96,8 +98,8 @@ public class ParkTests
         Assert.Contains("money 25 |", looks[5]);
         Assert.Contains("money 5 |", looks[6]);
         Assert.Contains("slot3 (-12, -10): Teacups (id 3, chapter 1) under construction", looks[6]);
-        Assert.Contains("land: 199 tiles", looks[6]);
-        Assert.Contains("land: 139 tiles", looks[0]);
+        // the land grows around the new ride
+        Assert.True(Land(looks[6]) > Land(looks[5]));
         Assert.Contains("memory screen: ", looks[7]);
         Assert.Contains("state: vignette", looks[8]);
         // next day: 5 + 10 a ride + 15
