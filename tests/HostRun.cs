@@ -35,6 +35,8 @@ public static class HostRun
         p.StandardInput.Close();
         var output = p.StandardOutput.ReadToEnd();
         p.WaitForExit();
+        // as in Unity, an exception in a callback is printed and the frame goes on: no job may print one
+        Xunit.Assert.DoesNotContain("Exception:", output + err.Result);
         return output + err.Result;
     }
 
