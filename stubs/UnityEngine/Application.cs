@@ -6,8 +6,9 @@ namespace UnityEngine
 {
     public static class Debug
     {
-        public static void Log(object message) { if (Engine.printLogs) Engine.Log(message?.ToString() ?? "Null"); }
-        public static void LogWarning(object message) { if (Engine.printLogs) Engine.Log("Warning: " + (message?.ToString() ?? "Null")); }
+        // The game's trace lines are not printed; errors and exceptions always are.
+        public static void Log(object message) { }
+        public static void LogWarning(object message) { }
         public static void LogError(object message) { Engine.Log("Error: " + (message?.ToString() ?? "Null")); }
         public static void LogException(Exception exception) { Engine.Log("Exception: " + exception); }
     }

@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         public static float frameStep = 1f / 30f;
         public static event Action onFrame;
-        public static bool printLogs;
         public static bool quitRequested;
 
         public static void Log(string line) { Console.WriteLine(line); }
