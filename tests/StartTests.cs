@@ -22,10 +22,13 @@ public class StartTests
     }
 
     [Fact]
-    public void FullscreenPromptOnlyWhenNotFullscreen()
+    public void FullscreenPromptOnlyWhenNotFullscreenAndTheArteReminderHiddenByItsSetting()
     {
         var looks = HostRun.Looks(HostRun.Play(HostRun.NewSave(), "wait 1\nclick englishButton\nwait 2\nlook", "--set", "fullscreen=false"));
         Assert.Contains("fullscreenButton", looks[0]);
+        looks = HostRun.Looks(HostRun.Play(HostRun.NewSave(), "wait 1\nclick englishButton\nwait 2\nlook", "--set", "hideArte=true"));
+        Assert.DoesNotContain("reminderText", looks[0]);
+        Assert.Contains("studioLogo", looks[0]);
     }
 
     [Fact]
