@@ -271,17 +271,13 @@ public static class Program
         }
         Button target = clickable[k - 1];
         Vector3 pos = Scan.ScreenPosition(target.gameObject);
+        // As a player's click: the pointer goes there, the left button goes down, then up, which clicks the button
+        // (the park's buttons are read by the game itself: its cursor over a button, then the mouse button).
         HostInput.SetMousePosition(pos);
-        // The park's buttons are read by the game itself (its cursor over a button, then the mouse button):
-        // the pointer goes there, then the left button is pressed.
-        if (target.GetComponentInParent<ParcUIManager>() != null)
-        {
-            if (Frame()) return;
-            HostInput.MouseButton(0, true);
-            if (Frame()) return;
-            HostInput.MouseButton(0, false);
-            return;
-        }
+        if (Frame()) return;
+        HostInput.MouseButton(0, true);
+        if (Frame()) return;
+        HostInput.MouseButton(0, false);
         ExecuteEvents.Execute(target.gameObject, Pointer(pos), ExecuteEvents.pointerClickHandler);
     }
 
