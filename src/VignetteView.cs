@@ -41,7 +41,6 @@ public class VignetteView : UIView
     private Dictionary<int, int> previousImages = new Dictionary<int, int>();
     private Coroutine shakeRoutine;
     private Vector3 sceneRootBasePosition;
-    private bool pauseRequested = false;
     private List<TextBubble> checkedChoices;
     private int checkedConsumed;
 
@@ -54,7 +53,6 @@ public class VignetteView : UIView
     {
         // on revient aussi ici en quittant la pause
         GameManager.Instance.SetGamePaused(false);
-        pauseRequested = false;
     }
 
     public override void OnExit()
@@ -166,23 +164,11 @@ public class VignetteView : UIView
 
     private void TryOpenPause()
     {
-        if (pauseRequested || GameManager.Instance.UI.isFading || GameManager.Instance.quitCalled || GameManager.Instance.gamePaused)
+        if (GameManager.Instance.UI.isFading || GameManager.Instance.quitCalled || GameManager.Instance.gamePaused)
         {
             return;
         }
-        pauseRequested = true;
-        StartCoroutine(OpenPauseAtEndOfFrame());
-    }
-
-    // En fin de frame : la même touche ne doit pas refermer la pause à peine ouverte.
-    private IEnumerator OpenPauseAtEndOfFrame()
-    {
-        yield return new WaitForEndOfFrame();
-        pauseRequested = false;
-        if (isTopView && !GameManager.Instance.gamePaused && !GameManager.Instance.quitCalled)
-        {
-            GameManager.Instance.OpenPause();
-        }
+        GameManager.Instance.OpenPause();
     }
     #endregion
 

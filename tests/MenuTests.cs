@@ -139,7 +139,7 @@ public class MenuTests
         var save = HostRun.NewSave();
         var looks = HostRun.Looks(HostRun.Play(save, ParkChapter + "press Cancel\nwait 1\nlook\nclick journalButton\nwait 1\nlook\nclick exitButton\nwait 1\n" +
             "click warningButton\nwait 1\nlook\nclick closeButton\nwait 1\n" + Settings + "click soundCategory\nclick MUSICVOLUME\nclick closeButton\nwait 1\n" +
-            "click menuButton\nwait 1\nlook\nclick cancelButton\nwait 1\nclick resumeButton\nwait 1\nlook\npress Cancel\nwait 1\nclick skipButton\nwait 6\nlook\nclick continueButton\nwait 5"));
+            "click menuButton\nwait 1\nlook\nclick cancelButton\nwait 1\nclick resumeButton\nwait 1\nlook\npress Cancel\nwait 1\nclick skipButton\nwait 6\nlook\nclick continueButton\nwait 5\npress TogglePauseMenu\nwait 1\nlook\nclick resumeButton\nwait 1\npress TogglePauseMenu\nwait 1\nlook"));
         Assert.Contains("top: pauseView", looks[0]);
         Assert.Contains("paused (timeScale 0)", looks[0]);
         Assert.Contains("button journalChapter \"The arrival\"", looks[1]);
@@ -151,5 +151,8 @@ public class MenuTests
         Assert.DoesNotContain("paused", looks[4]);
         Assert.Contains("state: interscene", looks[5]);
         Assert.Contains("(Chapter skipped)\"", File.ReadAllText(Path.Combine(save, "gamedata.json")));
+        // after a chapter's pause, the park's pause opens each time
+        Assert.Contains("top: pauseView", looks[6]);
+        Assert.Contains("top: pauseView", looks[7]);
     }
 }

@@ -22,12 +22,13 @@ namespace UnityEngine
             var snap = Lifecycle.behaviours.ToArray();
             foreach (var b in snap)
                 if (!b.started && b.isActiveAndEnabled) { b.started = true; Lifecycle.Call(b, "Start"); }
-            foreach (var b in snap)
-                if (b.started && b.isActiveAndEnabled) Lifecycle.Call(b, "Update");
+            // as in Unity, a pass calls only the behaviours that were active and enabled when it began
+            foreach (var b in snap.Where(b => b.started && b.isActiveAndEnabled).ToArray())
+                if (b.isActiveAndEnabled) Lifecycle.Call(b, "Update");
             Lifecycle.RunInvokes();
             Lifecycle.RunCoroutines(false);
-            foreach (var b in snap)
-                if (b.started && b.isActiveAndEnabled) Lifecycle.Call(b, "LateUpdate");
+            foreach (var b in snap.Where(b => b.started && b.isActiveAndEnabled).ToArray())
+                if (b.isActiveAndEnabled) Lifecycle.Call(b, "LateUpdate");
             if (onFrame != null)
                 foreach (Action a in onFrame.GetInvocationList())
                     try { a(); } catch (Exception ex) { Log("Exception: " + ex); }
