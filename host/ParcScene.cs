@@ -67,12 +67,12 @@ public static class ParcSceneBuilder
         GameObject hud = SceneKit.Obj("HUD", r);
         ui.HUD = Rect(hud, 0, 0, 1920, 1080);
         Transform h = hud.transform;
-        ui.hudDeadZoneTransform = Img(h, "hudTopBar", "hud_top_bar", 0, 490, 1920, 100).rectTransform;
+        ui.hudDeadZoneTransform = Img(h, "hudTopBar", "hud_top_bar", -530, 490, 860, 100).rectTransform; // money, satisfaction and date, top left
         ui.moneygaugeFXtransform = Img(h, "moneyGauge", "hud_money_icon", -880, 490, 60, 60).rectTransform;
         ui.moneyHUDLabel = Txt(h, "moneyHUDLabel", "", -740, 490, 180, 60);
         ui.visitorgaugeFXtransform = Img(h, "satisfactionGauge", "hud_visitor_icon", -560, 490, 60, 60).rectTransform;
         ui.visitorHUDLabel = Txt(h, "visitorHUDLabel", "", -420, 490, 180, 60);
-        ui.dateHUDLabel = Txt(h, "dateHUDLabel", "", 0, 490, 400, 60);
+        ui.dateHUDLabel = Txt(h, "dateHUDLabel", "", -210, 490, 220, 60);
 
         ui.journalButton = (RectTransform)Btn(h, "journalButton", null, "", 700, 490, 90, 90).transform;
         ui.settingsButton = (RectTransform)Btn(h, "settingsButton", null, "", 840, 490, 90, 90).transform;

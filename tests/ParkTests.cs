@@ -189,7 +189,7 @@ public class ParkTests
         var looks = Play(Day0 + Day1 + Tap + "tap left\nwait 1.5\n" + Look + "mouse 960 60\nwait 4\n" + Look + "mouse 960 540\n" + Tap +
             "tap left\nwait 1.5\n" + Tap + "mouse 960 540\ndrag 600 300\n" + Look + "point slot1\ntap left\nwait 0.5\n" + Look +
             "click focusHistoryButton\nwait 1\n" + Look + "click exitButton\nwait 1\nmouse 960 540\nclick pauseButton\nwait 1.5\n" + Look +
-            "wait 3\n" + Look + "tap left\nwait 1\nclick pauseButton\nwait 3\n" + Look);
+            "wait 3\n" + Look + "tap left\nwait 1\nclick pauseButton\nwait 3\n" + Look + "mouse 960 1000\nwait 1\n" + Look + "point moneyGauge\n" + Look + "wait 1\n" + Look);
         Assert.Contains("camera: (0, 9.7)", looks[0]);
         Assert.Contains("tutorial arrow on: camera", looks[0]);
         // the cursor at the bottom of the screen brings the view south
@@ -203,6 +203,9 @@ public class ParkTests
         Assert.Equal(Visitors(looks[5]), Visitors(looks[6]));
         Assert.DoesNotContain("park paused", looks[7]);
         Assert.NotEqual(Visitors(looks[6]), Visitors(looks[7]));
+        // the cursor at the top centre brings the view north, over the money gauge (the HUD) it does not
+        Assert.True(CameraY(looks[8]) > CameraY(looks[7]));
+        Assert.Equal(CameraY(looks[9]), CameraY(looks[10]));
     }
 
     static string Copy(string from)
@@ -211,6 +214,8 @@ public class ParkTests
         File.Copy(Path.Combine(from, "gamedata.json"), Path.Combine(to, "gamedata.json"));
         return to;
     }
+
+    static float CameraY(string look) => float.Parse(Regex.Match(look, @"camera: \([-\d.]+, ([-\d.]+)\)").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
 
     static string Visitors(string look) => Regex.Match(look, "visitors:.*").Value;
 }
