@@ -311,9 +311,10 @@ public static class ParcSceneBuilder
         tilemap.size = new Vector3Int(68, 42, 1);
         var tileCollider = mapGo.AddComponent<TilemapCollider2D>();
         var painter = mapGo.AddComponent<TilePainter>();
-        var ground = ScriptableObject.CreateInstance<Tile>();
+        var ground = ScriptableObject.CreateInstance<RuleTile>();
         ground.name = "ground";
-        ground.sprite = SceneKit.Sprite("tileset_parc_V00_1");
+        ground.sprite = SceneKit.Sprite("tileset_parc_V00_1"); // the shore
+        ground.innerSprite = SceneKit.Sprite("tileset_parc_V00_16");
         painter.ground = ground;
         painter.tilemap = tilemap;
         painter._collider = tileCollider;

@@ -137,7 +137,7 @@ public class ParkTests
         File.WriteAllText(file, Regex.Replace(json, "\"decoSlotSave\":\\[-1,-1,-1", "\"decoSlotSave\":[0,2,4"));
         var looks = Play(Continue + Morning4 + DecoWindow + "click decoValidateSelectionButton\nwait 1\n" + Look + Tap +
             "click crossDecoButton\nwait 1\nclick buildButton\nwait 1\nclick validateSelectionButton\nwait 1\nmouse 960 900\ndrag 960 220\n" +
-            "point slot8\ntap left\nwait 2\nclick validationMenuYes\nwait 2\ntap left\nwait 12\n" + Skip + Look, save);
+            "point slot7\ntap left\nwait 2\nclick validationMenuYes\nwait 2\ntap left\nwait 12\n" + Skip + Look, save);
         Assert.Contains("\"Keep enough coins for a ride!\"", looks[0]);
         Assert.Contains("HUD: money 34 |", looks[0]);
         Assert.Contains("decoSlot2 (6, -10) off screen: Fountain (LUXURY)", looks[0]);
@@ -146,13 +146,19 @@ public class ParkTests
         Assert.Contains("(day 5)", looks[1]);
     }
 
-    // The day-3 save (events from day 3 on), its beach replaced by three known kinds: a tire, a coin and a bottle.
+    // The day-3 save (events from day 3 on), its beach replaced by three known kinds: a tire, a coin and a bottle,
+    // its island by the cells x -10..10, y -15..4.
     [Fact]
     public void TheBeachRubbishTreasuresBottlesAndFromDayThreeTheEvents()
     {
         var save = Copy(Day3Save.Value);
         var file = Path.Combine(save, "gamedata.json");
         var json = Regex.Replace(File.ReadAllText(file), "\"debrisID\":\\[[^\\]]*\\]", "\"debrisID\":[\"Debris_Tire\",\"Debris_Coin\",\"Debris_Bottle\"]");
+        var cells = new System.Collections.Generic.List<string>();
+        for (int x = -10; x <= 10; x++)
+            for (int y = -15; y <= 4; y++)
+                cells.Add("{\"x\":" + x + ",\"y\":" + y + ",\"z\":0}");
+        json = Regex.Replace(json, "\"islandTiles\":\\[[^\\]]*\\]", "\"islandTiles\":[" + string.Join(",", cells) + "]");
         File.WriteAllText(file, Regex.Replace(json, "\"debrisPosition\":\\[[^\\]]*\\]",
             "\"debrisPosition\":[{\"x\":0,\"y\":-10,\"z\":0},{\"x\":-1,\"y\":-8,\"z\":0},{\"x\":1,\"y\":-8,\"z\":0}]"));
         var looks = Play(Continue + Look + Morning3 + Look + "point debris1\ntap left\nwait 1.5\n" + Look + "point debris1\ntap left\nwait 1.5\n" + Look +
@@ -160,6 +166,11 @@ public class ParkTests
         Assert.Contains("debris1 (0, -20): Old tire (DECHET -8%)", looks[0]);
         Assert.Contains("debris2 (-2, -16): Gold coin (TRESOR +5)", looks[0]);
         Assert.Contains("debris3 (2, -16): Bottle (BOUTEILLE)", looks[0]);
+        // the day's new debris lie on the shore: the outer ring of cells
+        var laid = Regex.Matches(looks[0], @"debris([4-9]|\d\d+) \((-?\d+), (-?\d+)\)");
+        Assert.NotEmpty(laid);
+        foreach (Match m in laid)
+            Assert.True(Math.Abs(int.Parse(m.Groups[2].Value)) == 20 || m.Groups[3].Value == "-30" || m.Groups[3].Value == "8", m.Value);
         int money = int.Parse(Regex.Match(looks[1], "HUD: money (\\d+)").Groups[1].Value);
         int sat = int.Parse(Regex.Match(looks[1], "satisfaction (\\d+)%").Groups[1].Value);
         // the tire cleared: satisfaction up by its 8%; the coin: 5 coins; the bottle: its message

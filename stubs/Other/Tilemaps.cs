@@ -1,5 +1,6 @@
 // Stand-in for Unity's Tilemap module (Grid, UnityEngine.Tilemaps); Unity is not rebuilt here.
 // Cells are kept in a dictionary; positions use the cell size of the parent Grid and the tilemap's transform.
+// RuleTile stands in for an auto-tiling tile (2D Tilemap Extras) in its plainest form: its sprite depends on the neighbours.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -17,6 +18,12 @@ namespace UnityEngine.Tilemaps
     public class Tile : TileBase
     {
         public Sprite sprite;
+    }
+
+    // A cell with land on all eight sides shows innerSprite (the island's inside), any other cell the tile's sprite (the shore).
+    public class RuleTile : Tile
+    {
+        public Sprite innerSprite;
     }
 
     public class Tilemap : Behaviour
@@ -54,7 +61,16 @@ namespace UnityEngine.Tilemaps
         public Sprite GetSprite(Vector3Int position)
         {
             var tile = GetTile(position) as Tile;
+            if (tile is RuleTile rule && Surrounded(position)) return rule.innerSprite;
             return tile != null ? tile.sprite : null;
+        }
+
+        bool Surrounded(Vector3Int position)
+        {
+            for (int x = -1; x <= 1; x++)
+                for (int y = -1; y <= 1; y++)
+                    if (!HasTile(position + new Vector3Int(x, y, 0))) return false;
+            return true;
         }
 
         public bool HasTile(Vector3Int position) { return GetTile(position) != null; }
