@@ -29,7 +29,7 @@ public static class Chapters
         return new[]
         {
             Scene(0, "chapter0_tutorial.ink", new[] { "Tim", "Vicky" }, unlocks: new[] { 2, 3 }),
-            Scene(1, "chapter1_school.ink", new[] { "Tim", "Augustin" }, unlocks: new[] { 4 }),
+            Scene(1, "chapter1_school.ink", new[] { "Tim", "Augustin" }, unlocks: new[] { 4 }, localized: true),
             Scene(2, "chapter2_localized.ink", new[] { "Tim", "Vicky" }, unlocks: new[] { 5 }, localized: true),
             Scene(3, "chapter3_rope.ink", new[] { "Neil", "Tim" }, unlocks: new[] { 7 }),
             Scene(4, "chapter4_coins.ink", new[] { "Tim", "Vicky" }, unlocks: new[] { 8 }),
@@ -43,10 +43,10 @@ public static class Chapters
             Scene(12, "memory.ink", new[] { "Tim" }, unlocks: new[] { 16 }),
             Scene(13, "memory.ink", new[] { "Tim" }),
             Scene(14, "memory.ink", new[] { "Tim" }),
-            Scene(15, "chapter15_poupou.ink", new[] { "Poupou" }),
+            Scene(15, "chapter15_poupou.ink", new[] { "Poupou" }, localized: true),
             Scene(16, "memory.ink", new[] { "Tim" }),
             Scene(17, "chapter17_prefinal.ink", new[] { "Giovanni" }, unlocks: new[] { 18 }, preFinal: true),
-            Scene(18, "chapter18_final.ink", new[] { "Neil" }, final: true),
+            Scene(18, "chapter18_final.ink", new[] { "Neil" }, localized: true, final: true),
         };
     }
 
@@ -57,7 +57,7 @@ public static class Chapters
         return new[]
         {
             Scene(0, "chapter0_tutorial.ink", new[] { "Tim", "Vicky" }, unlocks: new[] { 2, 3 }),
-            Scene(1, "chapter1_school.ink", new[] { "Tim", "Augustin" }, unlocks: new[] { 4 }),
+            Scene(1, "chapter1_school.ink", new[] { "Tim", "Augustin" }, unlocks: new[] { 4 }, localized: true),
             Scene(2, "chapter2_localized.ink", new[] { "Tim", "Vicky" }, unlocks: new[] { 5 }, localized: true),
             Scene(3, "chapter3_rope.ink", new[] { "Neil", "Tim" }, unlocks: new[] { 7 }),
             Scene(4, "chapter4_coins.ink", new[] { "Tim", "Vicky" }),

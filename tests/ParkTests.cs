@@ -78,7 +78,8 @@ public class ParkTests
             Tap + "tap left\nwait 1.5\nclick nextButton\nwait 0.5\nclick nextButton\nwait 0.5\nclick validateSelectionButton\nwait 1.5\n" + Look +
             Tap + "click previousButton\nwait 0.5\nclick validateSelectionButton\nwait 2\npoint slot2\ntap left\nwait 2\n" + Look +
             "click validationMenuNo\nwait 1\n" + Look + "point slot3\ntap left\nwait 2\nclick validationMenuYes\nwait 1.5\n" + Look +
-            "tap left\nwait 2\n" + Look + "wait 10\n" + Look + Skip + Look);
+            "tap left\nwait 2\n" + Look + "wait 10\n" + Look + "wait 1\ntap left\nwait 2\ntap left\nwait 2\nclick bubble#2\nwait 2\ntap left\nwait 2\n" +
+            "press Cancel\nwait 1\nclick journalButton\nwait 1\n" + Look + "click exitButton\nwait 1\nclick resumeButton\nwait 1\n" + Skip + Look);
         Assert.Contains("HUD: money 25 |", looks[0]);
         Assert.Contains("date Day 2 (day 1)", looks[0]);
         Assert.Contains("\"Good morning! Visitors came yesterday.\"", looks[0]);
@@ -102,10 +103,12 @@ public class ParkTests
         Assert.True(Land(looks[6]) > Land(looks[5]));
         Assert.Contains("memory screen: ", looks[7]);
         Assert.Contains("state: vignette", looks[8]);
+        // the rank chosen fills the line in the journal too
+        Assert.Contains("Tim: I want to be the cook. | Augustin: So you are the cook, and I stay the headmaster.", looks[9]);
         // next day: 5 + 10 a ride + 15
-        Assert.Contains("HUD: money 40 |", looks[9]);
-        Assert.Contains("date Day 3 (day 2)", looks[9]);
-        Assert.Contains("\"The island grew in the night!\"", looks[9]);
+        Assert.Contains("HUD: money 40 |", looks[10]);
+        Assert.Contains("date Day 3 (day 2)", looks[10]);
+        Assert.Contains("\"The island grew in the night!\"", looks[10]);
     }
 
     [Fact]

@@ -1,4 +1,4 @@
-// Chapter 15: the school of Poupou; its name and title are written in the save ({0} and {1} in chapters 15 and 18).
+// Chapter 15: the school of Poupou (SceneData.useLocalization); its name and title are written in the save ({0} and {1} in Ch15Line2, Ch18Line2).
 VAR PoupouName = "PoupouName1"
 VAR PoupouTitle = "PoupouTitle1"
 -> start
@@ -13,6 +13,6 @@ Poupou @ A new pupil! What shall we call you? # image_Poupou_1
   ~ PoupouName = "PoupouName2"
   ~ PoupouTitle = "PoupouTitle2"
 - # RegisterPoupou
-Poupou @ Then I am {0}, {1}. # image_Poupou_2
+Poupou @ Ch15Line2 # image_Poupou_2
 Poupou @ The excavator stops at the school gate. # stopmusic
 -> END

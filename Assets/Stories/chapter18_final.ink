@@ -1,4 +1,4 @@
-// Chapter 18: the final chapter (SceneData.isFinalScene): from the park it ends in the final credits.
+// Chapter 18: the final chapter (SceneData.isFinalScene, useLocalization): from the park it ends in the final credits.
 VAR PoupouName = ""
 VAR PoupouTitle = ""
 -> start
@@ -7,7 +7,7 @@ VAR PoupouTitle = ""
 # GetPoupouValue # novoice
 # music_0 # startNeil
 Neil @ The island is empty now. # image_Neil_1 # startNeilScroll_4
-Neil @ {0}, {1}, do you remember the park?
+Neil @ Ch18Line2
 # waitEndLoopNeil
 Neil @ It was a good park. The end.
 -> END

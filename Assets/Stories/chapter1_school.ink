@@ -1,4 +1,4 @@
-// Chapter 1: the school. Ranks of Tim and Augustin are written in the save ({0} and {1} in the lines).
+// Chapter 1: the school (SceneData.useLocalization). Ranks of Tim and Augustin are written in the save ({0} and {1} in Ch1Line3).
 VAR RankTim = "RankTim0"
 VAR RankAugustin = "RankAugustin0"
 -> start
@@ -13,7 +13,7 @@ Tim @ Which rank do I get? # pause_1
   ~ RankTim = "RankTim2"
 - # RegisterTim # bubblemood_0
 ~ RankAugustin = "RankAugustin1"
-Augustin @ So you are {0}, and I stay {1}. # RegisterAugustin # screenshake_0,5
+Augustin @ Ch1Line3 # RegisterAugustin # screenshake_0,5
 A whisper that nobody writes in the journal. # nolog
 Tim @ Off we go. # stopmusic_fade
 -> END

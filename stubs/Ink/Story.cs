@@ -2,7 +2,7 @@
 // It reads a small subset of ink's SOURCE syntax (not compiled JSON):
 //   VAR/CONST name = value (string in quotes, int, float, bool), ~ name = expr (literals, variables, + and -),
 //   knots "== name ==" / "=== name ===", diverts "-> name", "-> END", "-> DONE", text lines with tags
-//   ("text # a # b", tag-only lines "# a" give an empty currentText), inline {name} printing of a variable,
+//   ("text # a # b", tag-only lines "# a" give an empty currentText), inline {name} printing of a variable or a literal,
 //   choices "* [text]" (once-only) and "+ [text]" (sticky) with the lines below them until the next choice or
 //   gather "-", and the gather "- text" that goes on after the choices. Comments "//" on their own line.
 // Choices are flat (no nested ** choices), no conditions, no functions, no stitches.
@@ -155,7 +155,7 @@ namespace Ink.Runtime
                 Instr ins = code[pointer];
                 if (ins.op == Op.Text)
                 {
-                    string text = Interpolate(ins.text).Trim();
+                    string text = Interpolate(ins.text, ins.line).Trim();
                     currentText = text.Length > 0 ? text + "\n" : "";
                     currentTags = new List<string>(ins.tags);
                     pointer++;
@@ -205,7 +205,7 @@ namespace Ink.Runtime
                             continue;
                         currentChoices.Add(new Choice
                         {
-                            text = Interpolate(ch.text).Trim(),
+                            text = Interpolate(ch.text, ch.line).Trim(),
                             target = i + 1,
                             source = i
                         });
@@ -244,7 +244,7 @@ namespace Ink.Runtime
             }
         }
 
-        string Interpolate(string text)
+        string Interpolate(string text, int line)
         {
             if (text.IndexOf('{') < 0)
                 return text;
@@ -258,11 +258,7 @@ namespace Ink.Runtime
                 if (close < 0) { sb.Append(text, i, text.Length - i); break; }
                 sb.Append(text, i, open - i);
                 string name = text.Substring(open + 1, close - open - 1).Trim();
-                object v;
-                if (vars.TryGetValue(name, out v))
-                    sb.Append(ValueToString(v));
-                else
-                    sb.Append(text, open, close - open + 1); // not a variable: kept as is ({0} for the game's formatting)
+                sb.Append(ValueToString(Term(name, line))); // a variable or a literal, as ink prints it ({0} prints 0)
                 i = close + 1;
             }
             return sb.ToString();
