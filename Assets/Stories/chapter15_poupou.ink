@@ -6,7 +6,7 @@ VAR PoupouTitle = "PoupouTitle1"
 == start ==
 # music_0
 Poupou @ A new pupil! What shall we call you? # image_Poupou_1
-* [Poupou @ Call me Poupou the Brave.]
+* [Poupou @ Call me Poupou the Great.]
   ~ PoupouName = "PoupouName1"
   ~ PoupouTitle = "PoupouTitle1"
 * [Poupou @ Call me Pouplume the Wise.]
