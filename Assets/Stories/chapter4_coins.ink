@@ -10,10 +10,10 @@ Tim @ Heads or tails? # disablerepeat
 - # endMultipleSpeakers
 Vicky @ Let's flip the coins, then. # beginBubbleFlip
 * [Tim @ Coin one: heads]
-* [Vicky @ Coin two: heads]
+* [Tim @ Coin two: heads]
 - # nolog
 * [Tim @ Coin one: tails]
-* [Vicky @ Coin two: tails]
+* [Tim @ Coin two: tails]
 - Tim @ Enough flipping. # endBubbleFlip # enablerepeat
 Vicky @ Do you want to stop?
 * [Tim @ No. @ lastResort]
