@@ -173,9 +173,9 @@ public static class Program
                 HostInput.PressKey(key);
                 return Frame();
             case "axis":
-                if (w.Length != 3 || !TryFloat(w[2], out float v))
+                if (w.Length < 3 || !TryFloat(w[w.Length - 1], out float v))
                     return Error("axis wants NAME VALUE");
-                HostInput.SetAxis(w[1], v);
+                HostInput.SetAxis(string.Join(" ", w, 1, w.Length - 2), v); // a name may hold spaces: "Mouse ScrollWheel"
                 return Frame();
             case "drag":
                 if (w.Length != 3 || !TryFloat(w[1], out float dx) || !TryFloat(w[2], out float dy))
