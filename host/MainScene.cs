@@ -419,7 +419,7 @@ public static class MainScene
         Stretch(v.sceneRootRT);
         v.backgroundImage = SceneKit.Img(sceneRoot.transform, "background");
         Stretch(v.backgroundImage.rectTransform);
-        v.neilBackgroundImage = SceneKit.Img(sceneRoot.transform, "neilBackground");
+        v.neilBackgroundImage = SceneKit.Img(sceneRoot.transform, "neilBackground", Sprite("neil_background"));
         v.neilBackgroundImage.rectTransform.sizeDelta = new Vector2(1920, 3240);
         v.neilBackgroundImage.gameObject.SetActive(false);
 
