@@ -27,6 +27,7 @@ public static class Look
         if (gui.fadePlane != null && gui.fadePlane.alpha > 0.001f)
             sb.Append(" | fade: ").Append(gui.fadePlane.alpha.ToString("0.00"));
         if (Time.timeScale == 0) sb.Append(" | paused (timeScale 0)");
+        if (gui.vignetteView.gameObject.activeInHierarchy && gui.vignetteView.sceneRootRT.localPosition != Vector3.zero) sb.Append(" | screen shaking");
         sb.AppendLine();
 
         // Sound.

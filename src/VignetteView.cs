@@ -246,6 +246,11 @@ public class VignetteView : UIView
     public void Screenshake(float strength)
     {
         StopShake();
+        // "Hide visual effects" (option HIDEVISUAL)
+        if (OptionMenu.Instance.gameData.hideVisual)
+        {
+            return;
+        }
         sceneRootBasePosition = sceneRootRT.localPosition;
         shakeRoutine = StartCoroutine(ShakeRoutine(strength));
     }

@@ -6,14 +6,15 @@ public class ChapterTests
     const string Next = "tap left\nwait 2\n";
     const string Look = "look\n";
 
-    static string Open(int entry)
+    // The chapter's first line comes at 3 s (the shake of a screenshake tag lasts 0.4 s), Open waits 4 s.
+    static string Open(int entry, string wait = "4")
     {
-        return StartTests.ThroughSplash + "click chapterSelectionButton\nwait 1\nclick chapterEntry#" + entry + "\nwait 4\n";
+        return StartTests.ThroughSplash + "click chapterSelectionButton\nwait 1\nclick chapterEntry#" + entry + "\nwait " + wait + "\n";
     }
 
-    static string[] Play(string commands, string save = null)
+    static string[] Play(string commands, string save = null, string set = "selectAnyChapter=true")
     {
-        return HostRun.Looks(HostRun.Play(save ?? HostRun.NewSave(), commands, "--set", "selectAnyChapter=true"));
+        return HostRun.Looks(HostRun.Play(save ?? HostRun.NewSave(), commands, "--set", "selectAnyChapter=true", "--set", set));
     }
 
     [Fact]
@@ -42,42 +43,46 @@ public class ChapterTests
     [Fact]
     public void AChapterIsToldLineByLineWithItsChoicesToTheChapterSelection()
     {
-        var looks = Play(Open(2) + Look + Next + "wait 1\n" + Look + Next + Look + "tap left\nwait 1\nclick bubble#1\nwait 2\n" + Look +
+        var looks = Play(Open(2, "3") + Look + "wait 1\n" + Look + Next + "wait 1\n" + Look + Next + Look + "tap left\nwait 1\nclick bubble#1\nwait 2\n" + Look +
             Next + Look + Next + Look + Next + Next + "wait 2\n" + Look);
-        Assert.Contains("state: vignette", looks[0]);
-        Assert.Contains("music: chapter1_music_0", looks[0]);
-        Assert.Contains("image background: chapter1_background", looks[0]);
-        Assert.Contains("image character1: Augustin_1", looks[0]);
-        Assert.Contains("bubble \"Class! Today I hand out the ranks.\" said by Augustin (not interactable)\n  image body: bubble_body_anger\n  image tail", looks[0]);
-        Assert.Contains("\"Which rank do I get?\"", looks[1]);
+        // the first line's screenshake tag shakes the scene
+        Assert.Contains("screen shaking", looks[0]);
+        Assert.Contains("state: vignette", looks[1]);
+        Assert.Contains("music: chapter1_music_0", looks[1]);
+        Assert.Contains("image background: chapter1_background", looks[1]);
+        Assert.Contains("image character1: Augustin_1", looks[1]);
+        Assert.Contains("bubble \"Class! Today I hand out the ranks.\" said by Augustin (not interactable)\n  image body: bubble_body_anger\n  image tail", looks[1]);
+        Assert.Contains("\"Which rank do I get?\"", looks[2]);
         // the click that passes the last line shows the choices, a choice has its own mood
-        Assert.Contains("button bubble \"I want to be the captain.\" said by Tim\n  image body: bubble_body_whisper", looks[2]);
-        Assert.Contains("button bubble \"I want to be the cook.\" said by Tim\n", looks[2]);
-        Assert.Contains("\"I want to be the captain.\" said by Tim (not interactable)", looks[3]);
-        Assert.DoesNotContain("cook", looks[3]);
+        Assert.Contains("button bubble \"I want to be the captain.\" said by Tim\n  image body: bubble_body_whisper", looks[3]);
+        Assert.Contains("button bubble \"I want to be the cook.\" said by Tim\n", looks[3]);
+        Assert.Contains("\"I want to be the captain.\" said by Tim (not interactable)", looks[4]);
+        Assert.DoesNotContain("cook", looks[4]);
         // RegisterTim: the rank chosen fills the line; bubblemood_0 brings the plain bubble back
-        Assert.Contains("\"So you are the captain, and I stay the headmaster.\" said by Augustin (not interactable)\n  image body: bubble_body_none", looks[4]);
+        Assert.Contains("\"So you are the captain, and I stay the headmaster.\" said by Augustin (not interactable)\n  image body: bubble_body_none", looks[5]);
         // narration: no speaker, no tail
-        Assert.Contains("\"A whisper that nobody writes in the journal.\"", looks[5]);
-        Assert.DoesNotContain("image tail", looks[5]);
-        Assert.Contains("state: chapterSelection", looks[6]);
-        Assert.Contains("music: none", looks[6]);
+        Assert.Contains("\"A whisper that nobody writes in the journal.\"", looks[6]);
+        Assert.DoesNotContain("image tail", looks[6]);
+        Assert.Contains("state: chapterSelection", looks[7]);
+        Assert.Contains("music: none", looks[7]);
     }
 
     [Fact]
     public void QteRefusesTheLockedChoicesAndTakesTheOpenOne()
     {
-        var looks = Play(Open(4) + Next + Next + Look + "click bubble#2\nwait 1\nclick bubble#3\nwait 2\n" + Look +
-            "click bubble#1\nwait 2\n" + Next + Look + Next + Next + "wait 2\n" + Look);
-        Assert.Contains("image character0: Neil_1", looks[0]);
-        Assert.Contains("ambience: chapter3_ambient_0", looks[0]);
-        Assert.Contains("\"Grab the rope\"", looks[0]);
-        Assert.Contains("\"Let go\"", looks[1]);
-        Assert.Contains("\"Scream\"", looks[1]);
-        Assert.DoesNotContain("Phew", looks[1]);
-        Assert.Contains("\"Phew. You held on.\"", looks[2]);
-        Assert.Contains("state: chapterSelection", looks[3]);
-        Assert.Contains("music: none | ambience: none", looks[3]);
+        var looks = Play(Open(4, "3") + Look + "wait 1\n" + Next + Next + Look + "click bubble#2\nwait 1\nclick bubble#3\nwait 2\n" + Look +
+            "click bubble#1\nwait 2\n" + Next + Look + Next + Next + "wait 2\n" + Look, null, "hideVisual=true");
+        // "Hide visual effects" on: the first line's screenshake tag leaves the scene where it is
+        Assert.DoesNotContain("screen shaking", looks[0]);
+        Assert.Contains("image character0: Neil_1", looks[1]);
+        Assert.Contains("ambience: chapter3_ambient_0", looks[1]);
+        Assert.Contains("\"Grab the rope\"", looks[1]);
+        Assert.Contains("\"Let go\"", looks[2]);
+        Assert.Contains("\"Scream\"", looks[2]);
+        Assert.DoesNotContain("Phew", looks[2]);
+        Assert.Contains("\"Phew. You held on.\"", looks[3]);
+        Assert.Contains("state: chapterSelection", looks[4]);
+        Assert.Contains("music: none | ambience: none", looks[4]);
     }
 
     [Fact]
@@ -110,6 +115,7 @@ public class ChapterTests
         Assert.Contains("\"Then I am Pouplume, the Wise.\"", looks[0]);
         Assert.Contains("image character0: Poupou_2", looks[0]);
         Assert.Contains("\"The island is empty now.\"", looks[1]);
+        Assert.Contains("image neilBackground: neil_background", looks[1]);
         Assert.Contains("\"Pouplume, the Wise, do you remember the park?\"", looks[2]);
         // waitEndLoopNeil: the story waits for the music's loop to end, then its second music plays
         Assert.Contains("music: chapter18_music_1", looks[3]);

@@ -123,14 +123,17 @@ public class MenuTests
     public void CreditsScrollPauseOnAClickAndGoBack()
     {
         var looks = HostRun.Looks(HostRun.Play(HostRun.NewSave(), Menu +
-            "click creditsButton\nwait 1\nlook\nwait 10\nlook\ntap left\nwait 5\nlook\ntap left\nwait 5\nlook\nclick quitButton\nwait 1\nlook"));
-        var at = new double[4];
-        for (int i = 0; i < 4; i++)
+            "click creditsButton\nwait 1\nlook\nwait 10\nlook\ntap left\nwait 5\nlook\ntap left\nwait 5\nlook\n" +
+            "axis Mouse ScrollWheel 1\naxis Mouse ScrollWheel 0\nwait 1\nlook\nwait 5\nlook\nclick quitButton\nwait 1\nlook"));
+        var at = new double[6];
+        for (int i = 0; i < 6; i++)
             at[i] = double.Parse(Regex.Match(looks[i], @"scroll creditsScroll: ([\d.]+)%").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
         Assert.True(at[1] > at[0]);
         Assert.Equal(at[1], at[2]);
         Assert.True(at[3] > at[2]);
-        Assert.Contains("top: mainMenuView", looks[4]);
+        // the mouse wheel pauses them too
+        Assert.Equal(at[4], at[5]);
+        Assert.Contains("top: mainMenuView", looks[6]);
     }
 
     [Fact]
