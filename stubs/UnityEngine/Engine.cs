@@ -22,19 +22,23 @@ namespace UnityEngine
             var snap = Lifecycle.behaviours.ToArray();
             foreach (var b in snap)
                 if (!b.started && b.isActiveAndEnabled) { b.started = true; Lifecycle.Call(b, "Start"); }
-            // as in Unity, a pass calls only the behaviours that were active and enabled when it began
-            foreach (var b in snap.Where(b => b.started && b.isActiveAndEnabled).ToArray())
-                if (b.isActiveAndEnabled) Lifecycle.Call(b, "Update");
+            Pass(snap, "Update");
             Lifecycle.RunInvokes();
             Lifecycle.RunCoroutines(false);
-            foreach (var b in snap.Where(b => b.started && b.isActiveAndEnabled).ToArray())
-                if (b.isActiveAndEnabled) Lifecycle.Call(b, "LateUpdate");
+            Pass(snap, "LateUpdate");
             if (onFrame != null)
                 foreach (Action a in onFrame.GetInvocationList())
                     try { a(); } catch (Exception ex) { Log("Exception: " + ex); }
             Lifecycle.RunCoroutines(true);
             Lifecycle.ProcessDestroys();
             HostInput.EndFrame();
+        }
+
+        // As in Unity, a pass calls only the behaviours that were active and enabled when it began.
+        static void Pass(Behaviour[] snap, string method)
+        {
+            foreach (var b in snap.Where(b => b.started && b.isActiveAndEnabled).ToArray())
+                if (b.isActiveAndEnabled) Lifecycle.Call(b, method);
         }
     }
 
