@@ -224,7 +224,7 @@ public static class Program
         {
             object v;
             Type t = f.FieldType;
-            if (t == typeof(bool)) v = value == "1" || bool.Parse(value);
+            if (t == typeof(bool)) v = value == "1" || (value != "0" && bool.Parse(value));
             else if (t == typeof(int)) v = int.Parse(value, CultureInfo.InvariantCulture);
             else if (t == typeof(float)) v = float.Parse(value, CultureInfo.InvariantCulture);
             else if (t == typeof(string)) v = value;
