@@ -64,8 +64,6 @@ public class SplashScreenView : UIView
         {
             videoCNC[OptionMenu.Instance.gameData.language].SetDirectAudioVolume((ushort)i, OptionMenu.Instance.gameData.musicVolume);
         }
-
-        demoPanelShown = true;
     }
 
     public void BeforeNextPanel()
@@ -182,14 +180,14 @@ public class SplashScreenView : UIView
 
     public override void Update()
     {
-        if (!gameObject.activeSelf && !isTopView)
+        if (!gameObject.activeSelf || !isTopView)
         {
             return;
         }
 
         base.Update();
 
-        if (panels[currentPanel].canSkip && !lockSkip)
+        if (currentPanel < panels.Length && panels[currentPanel].canSkip && !lockSkip)
         {
             if (Input.GetMouseButtonDown(1) || Input.GetMouseButtonDown(0) || Input.GetButtonDown("Submit") || Input.GetButtonDown("Cancel"))
             {

@@ -49,23 +49,25 @@ public class ModeTests
     public void TheDemoHasItsButtonsItsChaptersAndRidesAndEndsOnDayFour()
     {
         // day 1 the teacups, day 2 (camera tutorial) the water slide, whose chapter 3 opens the demo's haunted house
-        var output = HostRun.Play(HostRun.NewSave(), StartTests.ThroughSplash + "look\nclick wishlistButton\nclick newsletterButton\n" +
+        var output = HostRun.Play(HostRun.NewSave(), StartTests.ThroughSplash + "look\nclick demoContinueButton\nwait 3\nlook\nclick wishlistButton\nclick newsletterButton\n" +
             EndTests.Day0 + EndTests.Chapter0 + "click continueButton\nwait 3\n" + EndTests.Taps(5, "2") + EndTests.Day1 +
             Build(1, 2, false) + SkipToNextDay +
             "tap left\nwait 1\ntap left\nwait 1.5\nmouse 960 60\nwait 4\nmouse 960 540\n" + EndTests.Taps(3, "1.5") + Build(2, 3) + SkipToNextDay +
             EndTests.Taps(4, "1.5") + Build(2, 4) + "look\n" + SkipToNextDay + "key R\nwait 1\nlook\n" + EndTests.Taps(3, "1.5") + "look",
             "--set", "isSteamDemo=true", "--set", "startMoney=10");
         var looks = HostRun.Looks(output);
-        Assert.Contains("betaLabel: Demo version", looks[0]);
-        Assert.DoesNotContain("chapterSelectionButton", looks[0]);
+        // after the splash panels, the demo's own panel, until its button is clicked
+        Assert.Contains("demoText:", looks[0]);
+        Assert.Contains("betaLabel: Demo version", looks[1]);
+        Assert.DoesNotContain("chapterSelectionButton", looks[1]);
         Assert.Contains("OpenURL: https://store.steampowered.com/app/", output);
         Assert.Contains("OpenURL: https://studio.example/newsletter", output);
         // the demo's chapter 7, not the full game's
-        Assert.Contains("\"This is only a taste of the island.\"", looks[1]);
+        Assert.Contains("\"This is only a taste of the island.\"", looks[2]);
         // R is only for festival mode
-        Assert.Contains("date Day 5 (day 4)", looks[2]);
-        Assert.Contains("\"That's all for the demo!\"", looks[2]);
-        Assert.Contains("state: mainMenu", looks[3]);
-        Assert.Contains("beginButton \"New game\"", looks[3]);
+        Assert.Contains("date Day 5 (day 4)", looks[3]);
+        Assert.Contains("\"That's all for the demo!\"", looks[3]);
+        Assert.Contains("state: mainMenu", looks[4]);
+        Assert.Contains("beginButton \"New game\"", looks[4]);
     }
 }
