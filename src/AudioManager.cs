@@ -51,7 +51,7 @@ public class AudioManager : MonoBehaviour
     {
         CancelFade(BGMSource);
         fadeFactor = FactorFor(newVolume);
-        BGMSource.volume = newVolume;
+        BGMSource.volume = MusicVolume * fadeFactor;
     }
 
     private float FactorFor(float volume)
@@ -192,20 +192,27 @@ public class AudioManager : MonoBehaviour
         float duration = OptionMenu.Instance.baseSettings.musicFadingTime;
         for (float time = 0f; time < duration; time += Time.unscaledDeltaTime)
         {
-            fadeFactor = Mathf.Lerp(from, to, time / duration);
-            source.volume = MusicVolume * fadeFactor;
+            SetFadeVolume(source, Mathf.Lerp(from, to, time / duration));
             yield return null;
         }
-        fadeFactor = to;
-        source.volume = MusicVolume * fadeFactor;
+        SetFadeVolume(source, to);
 
         if (stopAtEnd)
         {
             source.Stop();
             // prête pour la prochaine musique
-            fadeFactor = 1f;
-            source.volume = MusicVolume;
+            SetFadeVolume(source, 1f);
         }
+    }
+
+    // Only the music's own fades change its factor; another source keeps its level to itself.
+    private void SetFadeVolume(AudioSource source, float factor)
+    {
+        if (source == BGMSource)
+        {
+            fadeFactor = factor;
+        }
+        source.volume = MusicVolume * factor;
     }
     #endregion
 }

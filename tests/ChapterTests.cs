@@ -89,8 +89,9 @@ public class ChapterTests
     public void TheFollowUpChapterComesAfterItsFirstPartThenTheChapterSelection()
     {
         var looks = Play(Open(6) + Look + Next + Look + "tap left\nwait 1\nclick bubble#2\nwait 2\n" + Next + Look +
-            Next + "tap left\nwait 1\nclick bubble#1\nwait 2\n" + Next + Next + "wait 3\n" + Look +
-            Next + Next + "tap left\nwait 1\nclick bubble#1\nwait 2\n" + Next + Next + Next + "wait 2\n" + Look);
+            Next + "tap left\nwait 1\nclick bubble#1\nwait 2\n" + Next + Next + "wait 3\n" + Look + Next + "wait 2\npress Cancel\nwait 1\n" +
+            "click settingsButton\nwait 1\nclick soundCategory\nclick MUSICVOLUME\nlook\nclick closeButton\nwait 1\nclick resumeButton\nwait 1\n" +
+            Next + "tap left\nwait 1\nclick bubble#1\nwait 2\n" + Next + Next + Next + "wait 2\n" + Look);
         // ScrollingBackground: each line moves the background on
         Assert.Contains("image background: chapter5_scroll_0", looks[0]);
         Assert.Contains("\"The train leaves tonight.\"", looks[0]);
@@ -104,7 +105,9 @@ public class ChapterTests
         Assert.Contains("music: chapter6_music_0 (vol 0.64)", looks[3]);
         Assert.Contains("chapter6_ambient_1", looks[3]);
         Assert.DoesNotContain("loveBar", looks[3]);
-        Assert.Contains("state: chapterSelection", looks[4]);
+        // the ambience's fade-out leaves the music's factor alone: a new volume keeps the chapter's 80%
+        Assert.Contains("music: chapter6_music_0 (vol 0.72)", looks[4]);
+        Assert.Contains("state: chapterSelection", looks[5]);
     }
 
     [Fact]
