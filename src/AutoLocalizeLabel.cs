@@ -25,7 +25,7 @@ public class AutoLocalizeLabel : MonoBehaviour
         else
             Invoke("UpdateFont", 0.01f);
 
-        if (parcFont)
+        if (parcFont && OptionMenu.Instance != null)
         {
             UpdateLang();
         }
