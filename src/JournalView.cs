@@ -128,10 +128,10 @@ public class JournalView : UIView
                 chapterSlot.GetComponent<Button>().onClick.RemoveAllListeners();
                 chapterSlot.GetComponent<Button>().onClick.AddListener(() => ClickOnChapter(scene.sceneID));
                 currentListIndex++;
-                if (currentListIndex > 0)
+                if (currentListIndex > 1)
                 { // Link navigation for gamepad
-                    UpdateExplicitNavigation(chapterList[currentListIndex].button, up: chapterList[currentListIndex - 1].button);
-                    UpdateExplicitNavigation(chapterList[currentListIndex - 1].button, down: chapterList[currentListIndex].button);
+                    UpdateExplicitNavigation(chapterList[currentListIndex - 1].button, up: chapterList[currentListIndex - 2].button);
+                    UpdateExplicitNavigation(chapterList[currentListIndex - 2].button, down: chapterList[currentListIndex - 1].button);
                 }
                 lastActiveSlot = chapterSlot;
             }
@@ -290,6 +290,5 @@ public class JournalView : UIView
     public override void CancelHandler()
     {
         Close();
-        AudioManager.Instance.PlaySound(GameManager.Instance.UI.clicSFX);
     }
 }
