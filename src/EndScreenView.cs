@@ -33,6 +33,11 @@ public class EndScreenView : UIView
 
     public void Exit()
     {
+        if (!continueButton.activeSelf)
+        {
+            return;
+        }
+        continueButton.SetActive(false);
         GameManager.Instance.UI.FadeToState("mainMenu");
         AudioManager.Instance.PlaySound(GameManager.Instance.UI.clicSFX);
     }
