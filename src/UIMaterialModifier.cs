@@ -42,7 +42,10 @@ public abstract class UIMaterialModifier : MonoBehaviour, IMaterialModifier
     {
         if (materialInstanceReady)
         {
-            Destroy(_matInstance);
+            if (Application.isPlaying)
+                Destroy(_matInstance);
+            else
+                DestroyImmediate(_matInstance);
         }
     }
 

@@ -17,6 +17,8 @@ namespace UnityEngine
     {
         public static string persistentDataPath { get; set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".orcoparc");
         public static string dataPath { get; } = Path.Combine(AppContext.BaseDirectory, "Assets");
+        // The host always plays: there is no editor here.
+        public static bool isPlaying { get { return true; } }
         public static void Quit() { Engine.quitRequested = true; }
         public static void OpenURL(string url) { Engine.Log("OpenURL: " + url); }
     }

@@ -228,7 +228,7 @@ namespace UnityEngine
             }
         }
 
-        static void DestroyNow(Object o)
+        internal static void DestroyNow(Object o)
         {
             if (o.isDestroyed) return;
             if (o is GameObject go)

@@ -40,6 +40,11 @@ namespace UnityEngine
             if (!IsNull(obj)) Lifecycle.pendingDestroy.Add(obj);
         }
 
+        public static void DestroyImmediate(Object obj)
+        {
+            if (!IsNull(obj)) Lifecycle.DestroyNow(obj);
+        }
+
         public static T FindObjectOfType<T>() where T : Object
         {
             foreach (var go in GameObject.all.ToArray())
