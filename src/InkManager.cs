@@ -462,8 +462,8 @@ public class InkManager : MonoBehaviour
 
     public void PrepareContinueStory()
     {
-        StopCoroutine(ContinueStory());
-        StartCoroutine(ContinueStory());
+        StopCoroutine("ContinueStory");
+        StartCoroutine("ContinueStory");
     }
 
     public void DeleteBubbles()
@@ -884,7 +884,7 @@ public class InkManager : MonoBehaviour
                     break;
                 case "startNeilScroll":
                     Debug.Log("start neil scroll");
-                    float neilScrollSpeed = float.Parse(param[1]);
+                    float neilScrollSpeed = ParseFloat(param[1]);
                     LeanTween.moveLocalY(GameManager.Instance.UI.vignetteView.neilBackgroundImage.gameObject, -GameManager.Instance.UI.vignetteView.neilScrollLimit, neilScrollSpeed).setOnComplete(NeilScrollingFinish);
                     waitForNeilScrolling = true;
                     break;
