@@ -66,7 +66,7 @@ public class ContentWarningView : UIView
     private void RebuildScrollbarSteps()
     {
         LayoutRebuilder.ForceRebuildLayoutImmediate(warningText.GetComponent<RectTransform>());
-        LayoutRebuilder.ForceRebuildLayoutImmediate(warningText.GetComponentInParent<RectTransform>());
+        LayoutRebuilder.ForceRebuildLayoutImmediate(warningText.transform.parent.GetComponent<RectTransform>());
 
         float contentHeight = scrollRect.content.rect.height;
         float viewportHeight = scrollRect.viewport.rect.height;

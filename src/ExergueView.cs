@@ -33,6 +33,7 @@ public class ExergueView : UIView
     public void OnContinue()
     {
         CancelInvoke("OnContinue");
+        canContinue = false;
         GameManager.Instance.UI.FadeToState("computerIntro");
     }
 }

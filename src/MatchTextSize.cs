@@ -56,7 +56,7 @@ public class MatchTextSize : MonoBehaviour
         newSize.x += padding.horizontal;
         newSize.y += padding.vertical;
 
-        Vector2 offset = new Vector2(padding.right - padding.left, padding.bottom - padding.top) * 0.5f;
+        Vector2 offset = new Vector2(padding.right - padding.left, padding.top - padding.bottom) * 0.5f;
 
         selfRT.sizeDelta = newSize;
         selfRT.anchoredPosition = targetRT.anchoredPosition + offset;

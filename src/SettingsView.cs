@@ -144,8 +144,6 @@ public class SettingsView : UIView
 
         defaultSelection = categoryButtons[0].gameObject;
 
-        ShowCategory(0);
-
         autoSpeedPreview.Hide();
 
         if (OptionMenu.Instance.baseSettings.hideCheatOption)
@@ -163,6 +161,8 @@ public class SettingsView : UIView
                 obj.gameObject.SetActive(false);
             }
         }
+
+        ShowCategory(0);
 
         EnterView();
     }

@@ -305,7 +305,7 @@ public class TextBubble : MonoBehaviour
 
         if (pulsing)
         {
-            CancelGrowTween();
+            Shrink();
         }
 
         if (!choiceLocked && !locked && !consumed)

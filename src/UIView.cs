@@ -92,14 +92,14 @@ public class UIView : MonoBehaviour
         acceptInput = true;
     }
 
-    /*The current view is popped from the stack, and the view below it is entered again*/
-    public void ExitView()
+    /*The current view is popped from the stack, and the view below it is entered again (unless all the views are being closed)*/
+    public void ExitView(bool enterViewBelow = true)
     {
         gameObject.SetActive(false);
         canvasGroup.interactable = false;
         prevSelectedGameObject = null;
         activeStack.Pop();
-        if (activeStack.Count > 0)
+        if (enterViewBelow && activeStack.Count > 0)
         {
             activeStack.Pop().EnterView();
         }
@@ -115,7 +115,7 @@ public class UIView : MonoBehaviour
     {
         while (activeStack.Count > 0)
         {
-            activeStack.Peek().ExitView();
+            activeStack.Peek().ExitView(false);
         }
     }
     //Same as for exit/enter view, when controlling through xbox or ps4
