@@ -99,7 +99,7 @@ public static class ParcSceneBuilder
         GameObject build = SceneKit.Obj("buildUI", r);
         ui.buildUI = Rect(build, 0, 0, 1000, 760);
         Transform b = build.transform;
-        ui.selectionBGTransform = Img(b, "selectionBackground", "parc_window", 0, 0, 1000, 760).rectTransform;
+        ui.selectionBGTransform = Fill(Img(b, "selectionBackground", "parc_window", 0, 0, 1000, 760).rectTransform);
         ui.nameLabel = Txt(b, "nameLabel", "", 0, 320, 760, 80);
         ui.typeLabel = Txt(b, "typeLabel", "", 0, 250, 760, 60);
         ui.previewImage = Img(b, "previewImage", null, 0, 90, 400, 260);
@@ -129,7 +129,7 @@ public static class ParcSceneBuilder
         GameObject deco = SceneKit.Obj("decoUI", r);
         ui.decoUI = Rect(deco, 0, 0, 1000, 760);
         Transform d = deco.transform;
-        ui.decoBGTransform = Img(d, "decoBackground", "parc_window_deco", 0, 0, 1000, 760).rectTransform;
+        ui.decoBGTransform = Fill(Img(d, "decoBackground", "parc_window_deco", 0, 0, 1000, 760).rectTransform);
         ui.decoNameLabel = Txt(d, "decoNameLabel", "", 0, 320, 760, 80);
         ui.decoPreviewImage = Img(d, "decoPreviewImage", null, 0, 110, 300, 260);
         ui.decoDescriptionLabel = Txt(d, "decoDescriptionLabel", "", 0, -90, 760, 120);
@@ -187,7 +187,7 @@ public static class ParcSceneBuilder
         GameObject focus = SceneKit.Obj("focusUI", r);
         ui.focusUI = Rect(focus, 0, 0, 1000, 760);
         Transform f = focus.transform;
-        ui.focusBGTransform = Img(f, "focusBackground", "parc_window_focus", 0, 0, 1000, 760).rectTransform;
+        ui.focusBGTransform = Fill(Img(f, "focusBackground", "parc_window_focus", 0, 0, 1000, 760).rectTransform);
         ui.focusNameLabel = Txt(f, "focusNameLabel", "", 0, 320, 760, 80);
         ui.focusTypeLabel = Txt(f, "focusTypeLabel", "", -200, 250, 360, 60);
         ui.relationTypeLabel = Txt(f, "relationTypeLabel", "", 200, 250, 360, 60);
@@ -679,6 +679,15 @@ public static class ParcSceneBuilder
         var rt = (RectTransform)go.transform;
         rt.anchoredPosition = new Vector2(x, y);
         rt.sizeDelta = new Vector2(w, h);
+        return rt;
+    }
+
+    // A window's background fills its window: anchors at the window's corners, no size of its own.
+    static RectTransform Fill(RectTransform rt)
+    {
+        rt.anchorMin = Vector2.zero;
+        rt.anchorMax = Vector2.one;
+        rt.sizeDelta = Vector2.zero;
         return rt;
     }
 

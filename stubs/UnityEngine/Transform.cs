@@ -121,7 +121,15 @@ namespace UnityEngine
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
 
-        public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
+        // The size is sizeDelta plus the part of the parent's rect between the anchors (none when they meet).
+        public Rect rect
+        {
+            get
+            {
+                Vector2 size = sizeDelta + (parentT is RectTransform p ? p.rect.size * (anchorMax - anchorMin) : Vector2.zero);
+                return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
+            }
+        }
 
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
         {
