@@ -14,10 +14,10 @@ public static class RectTransformExtensions
 	
 	public static Rect WorldRect(this RectTransform rectTransform)
 	{
-		Vector2 sizeDelta = rectTransform.sizeDelta;
+		Vector2 size = rectTransform.rect.size;
 		Vector2 pivot = rectTransform.pivot;
-		float rectTransformWidth = sizeDelta.x * rectTransform.lossyScale.x;
-		float rectTransformHeight = sizeDelta.y * rectTransform.lossyScale.y;
+		float rectTransformWidth = size.x * rectTransform.lossyScale.x;
+		float rectTransformHeight = size.y * rectTransform.lossyScale.y;
 		
 		Vector3 position = rectTransform.TransformPoint(rectTransform.rect.center);
 		

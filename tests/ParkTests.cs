@@ -114,13 +114,15 @@ public class ParkTests
     [Fact]
     public void DecorationsFromDayFourBrowseBuyAndPlaceOnAFreeSlot()
     {
-        var looks = Play(ToDay4 + Look + Morning4 + "click buildButton\nwait 1\n" + Look + "tap left\nwait 1.5\n" + DecoWindow + Look +
-            "click decoNextButton\nwait 0.5\n" + Look + "click decoPreviousButton\nwait 0.5\nclick decoValidateSelectionButton\nwait 1\n" +
-            "point decoSlot0\ntap left\nwait 2\n" + Look + "click validationMenuYes\nwait 1.5\n" + Look);
+        var looks = Play(ToDay4 + Look + Morning4 + "click buildButton\nwait 1\n" + Look + "tap left\nwait 1.5\n" + DecoWindow +
+            "mouse 1160 640\npress Submit\nwait 0.5\n" + Look + "click decoNextButton\nwait 0.5\n" + Look +
+            "click decoPreviousButton\nwait 0.5\nclick decoValidateSelectionButton\nwait 1\npoint decoSlot0\ntap left\nwait 2\n" + Look +
+            "click validationMenuYes\nwait 1.5\n" + Look);
         Assert.Contains("HUD: money 100 |", looks[0]);
         Assert.Contains("date Day 5 (day 4)", looks[0]);
         Assert.Contains("\"Good news: decorations have arrived!\"", looks[0]);
         Assert.Contains("\"Not that one: the decoration button!\"", looks[1]);
+        // Submit with the cursor inside the window (its background fills it) leaves the window open
         Assert.Contains("text decoNameLabel: Palm Tree", looks[2]);
         Assert.Contains("text incomeLabel: Income: 1 coin a day", looks[2]);
         Assert.Contains("text decoNameLabel: Flower Bed", looks[3]);
