@@ -1527,7 +1527,7 @@ public class ParcUIManager : MonoBehaviour
             offsetUI += new Vector2(0f, orthoHeight * ratio - offsetRelativeToCanvas.y);
         }
 
-        return (worldPos + (Vector2)(cam.transform.position)) * ratio + offsetUI;
+        return (worldPos - (Vector2)(cam.transform.position)) * ratio + offsetUI;
     }
 
     public Rect GetWorldSpaceRect(RectTransform rt)
