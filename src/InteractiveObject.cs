@@ -222,6 +222,9 @@ public class InteractiveObject : MonoBehaviour
 
     public void DeleteDelayed()
     {
+        if (shouldDeleteAfterAnim)
+            return;
+
         StopAllCoroutines();
         if(data.deleteFX != null)
         {
