@@ -132,12 +132,12 @@ public class DecoSlot : MonoBehaviour
         {
             if (hitbox.OverlapPoint(ParcManager.Instance.mousePos) || _previewRenderer.gameObject.activeSelf ||lockClick)
             {
-                _sRenderer.sprite = regularSprite;
+                _sRenderer.sprite = hoverSprite;
 
             }
             else
             {
-                _sRenderer.sprite = hoverSprite;
+                _sRenderer.sprite = regularSprite;
             }
         }
     }
