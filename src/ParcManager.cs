@@ -1281,7 +1281,7 @@ public class ParcManager : MonoBehaviour
         {
             var randomLines = advisorData.attractionBuilt;
 
-            var rand = UnityEngine.Random.Range(0, 8);
+            var rand = UnityEngine.Random.Range(0, 9);
 
             if (rand == 0)
             {
