@@ -750,13 +750,13 @@ public class ParcUIManager : MonoBehaviour
 
         if (ParcManager.Instance.decorationDatasAvailable.Count == 1)
         {
-            previousButton.gameObject.SetActive(false);
-            nextButton.gameObject.SetActive(false);
+            decoPreviousButton.gameObject.SetActive(false);
+            decoNextButton.gameObject.SetActive(false);
         }
         else
         {
-            previousButton.gameObject.SetActive(true);
-            nextButton.gameObject.SetActive(true);
+            decoPreviousButton.gameObject.SetActive(true);
+            decoNextButton.gameObject.SetActive(true);
         }
 
         alphaLayer.gameObject.SetActive(true);
