@@ -122,8 +122,9 @@ public class ParcSlot : MonoBehaviour
             {
                 if(!soundLocked && !lockClick && !ParcManager.Instance.lockDebris)
                 {
-                    AudioManager.Instance.PlaySound(AudioManager.Instance.PickRandomSound(currentAttraction.sounds));
-                    Invoke("UnlockSound", currentAttraction.sounds[0].length + 0.1f);
+                    AudioClip sound = AudioManager.Instance.PickRandomSound(currentAttraction.sounds);
+                    AudioManager.Instance.PlaySound(sound);
+                    Invoke("UnlockSound", sound.length + 0.1f);
                     soundLocked = true;
                 }
 
