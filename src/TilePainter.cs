@@ -319,11 +319,11 @@ public class TilePainter : MonoBehaviour
         List<int> randoms = new List<int>();
         for (int i = 0; i < randOccurences; i++)
         {
-            int rand = Random.Range(0, seaPositions.Count - 1);
+            int rand = Random.Range(0, seaPositions.Count);
 
             while (randoms.Contains(rand))
             {
-                rand = Random.Range(0, seaPositions.Count - 1);
+                rand = Random.Range(0, seaPositions.Count);
             }
             randoms.Add(rand);
             SpawnFX = Instantiate(waveFX[Random.Range(0, waveFX.Length)], seaPositions[rand], Quaternion.identity);
