@@ -44,7 +44,7 @@ public class FX : MonoBehaviour
                 }
                 timer -= Time.deltaTime;
 
-                yield return new WaitForSeconds(Time.deltaTime);
+                yield return null;
             }
         }
         Delete();
