@@ -363,6 +363,7 @@ public class GameManager : MonoBehaviour
 
     public void PrepareReturnToMenu()
     {
+        inkManager.CancelEvents();
         StopSoundsAndMusic();
         Time.timeScale = 1;
         UI.FadeScreen(true);

@@ -137,6 +137,16 @@ public class MenuTests
     }
 
     [Fact]
+    public void BackToTheMenuFromAChaptersPauseWhileItsNextLineIsComing()
+    {
+        var looks = HostRun.Looks(HostRun.Play(HostRun.NewSave(), Menu + "click chapterSelectionButton\nwait 1\nclick chapterEntry#3\nwait 4\n" +
+            "tap left\nwait 2\npress Cancel\nwait 1\nclick menuButton\nwait 3\nlook", "--set", "selectAnyChapter=true"));
+        // no prompt outside the park; the story stops with the chapter (its next line is not placed in the closed view)
+        Assert.Contains("state: mainMenu | top: mainMenuView", looks[0]);
+        Assert.Contains("music: music_mainMenu", looks[0]);
+    }
+
+    [Fact]
     public void PauseInAParkChapterJournalWarningSettingsMenuPromptAndSkip()
     {
         var save = HostRun.NewSave();
