@@ -59,7 +59,7 @@ public class AutoLocalizeLabel : MonoBehaviour
                 if (!fixedSize)
                 {
                     float fontBoost = sizeFactor * 8;
-                    label.fontSize = (float)OptionMenu.Instance.gameData.parcFontSize + fontBoost;
+                    label.fontSize = OptionMenu.Instance.gameData.parcFontSize + fontBoost;
                 }
             }
                 
@@ -77,7 +77,7 @@ public class AutoLocalizeLabel : MonoBehaviour
                 if (!fixedSize)
                 {
                     float fontBoost = sizeFactor * 8;
-                    label.fontSize = (float)OptionMenu.Instance.gameData.fontSize + fontBoost;
+                    label.fontSize = OptionMenu.Instance.gameData.fontSize + fontBoost;
                 }
                     
             }

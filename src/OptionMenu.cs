@@ -243,19 +243,19 @@ public class OptionMenu : MonoBehaviour
             case OptionList.PARCCURSORSENSITIVITY:
                 if(gameData.ParcCursorSpeed == 250)
                 {
-                    text = Localization_Manager.Get_Text("TextSpeed1").ToString();
+                    text = Localization_Manager.Get_Text("TextSpeed1");
                 }
                 if (gameData.ParcCursorSpeed == 500)
                 {
-                    text = Localization_Manager.Get_Text("TextSpeed2").ToString();
+                    text = Localization_Manager.Get_Text("TextSpeed2");
                 }
                 if (gameData.ParcCursorSpeed == 750)
                 {
-                    text = Localization_Manager.Get_Text("TextSpeed3").ToString();
+                    text = Localization_Manager.Get_Text("TextSpeed3");
                 }
                 if (gameData.ParcCursorSpeed == 1000)
                 {
-                    text = Localization_Manager.Get_Text("TextSpeed4").ToString();
+                    text = Localization_Manager.Get_Text("TextSpeed4");
                 }
                 break;
         }

@@ -827,9 +827,9 @@ public class ParcManager : MonoBehaviour
             RectTransformUtility.ScreenPointToLocalPointInRectangle(GameManager.Instance.UI.canvasTransform, Input.mousePosition, null, out newMousePositionUI);
             mousePosUI = newMousePositionUI;
 
-            if (!((Behaviour)parcUI.cursor).enabled)
+            if (!parcUI.cursor.enabled)
             {
-                ((Behaviour)parcUI.cursor).enabled = true;
+                parcUI.cursor.enabled = true;
             }
 
         }

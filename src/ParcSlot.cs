@@ -37,8 +37,8 @@ public class ParcSlot : MonoBehaviour
 
     public void Start()
     {
-        ParcManager.Instance.OnPaused += new ParcManager.Pause(Pause);
-        ParcManager.Instance.OnResume += new ParcManager.Resume(Resume);
+        ParcManager.Instance.OnPaused += Pause;
+        ParcManager.Instance.OnResume += Resume;
     }
 
     public void Pause()

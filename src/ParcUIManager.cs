@@ -278,25 +278,25 @@ public class ParcUIManager : MonoBehaviour
         incomeLabel.font = OptionMenu.Instance.baseSettings.parcFonts[fontChoice];
 
 
-        descriptionLabel.fontSize = (float)OptionMenu.Instance.gameData.parcFontSize;
-        priceLabel.fontSize = (float)OptionMenu.Instance.gameData.parcFontSize;
-        decoDescriptionLabel.fontSize = (float)OptionMenu.Instance.gameData.parcFontSize;
-        memoryLabel.fontSize = (float)OptionMenu.Instance.gameData.parcFontSize;
-        validationSentance.fontSize = (float)OptionMenu.Instance.gameData.parcFontSize;
-        unlockNameLabel.fontSize = (float)OptionMenu.Instance.gameData.parcFontSize;
-        focusDescriptionLabel.fontSize = (float)OptionMenu.Instance.gameData.parcFontSize;
-        focusMemoryLabel.fontSize = (float)OptionMenu.Instance.gameData.parcFontSize;
-        advisorLine.fontSize = (float)OptionMenu.Instance.gameData.parcFontSize;
-        advisorLineBackUp.fontSize = (float)OptionMenu.Instance.gameData.parcFontSize;
-        incomeLabel.fontSize = (float)OptionMenu.Instance.gameData.parcFontSize;
+        descriptionLabel.fontSize = OptionMenu.Instance.gameData.parcFontSize;
+        priceLabel.fontSize = OptionMenu.Instance.gameData.parcFontSize;
+        decoDescriptionLabel.fontSize = OptionMenu.Instance.gameData.parcFontSize;
+        memoryLabel.fontSize = OptionMenu.Instance.gameData.parcFontSize;
+        validationSentance.fontSize = OptionMenu.Instance.gameData.parcFontSize;
+        unlockNameLabel.fontSize = OptionMenu.Instance.gameData.parcFontSize;
+        focusDescriptionLabel.fontSize = OptionMenu.Instance.gameData.parcFontSize;
+        focusMemoryLabel.fontSize = OptionMenu.Instance.gameData.parcFontSize;
+        advisorLine.fontSize = OptionMenu.Instance.gameData.parcFontSize;
+        advisorLineBackUp.fontSize = OptionMenu.Instance.gameData.parcFontSize;
+        incomeLabel.fontSize = OptionMenu.Instance.gameData.parcFontSize;
 
-        visitorBubbleText.fontSize = (float)(OptionMenu.Instance.gameData.parcFontSize-16); //smaller
-        decoPriceLabel.fontSize = (float)OptionMenu.Instance.gameData.parcFontSize;
-        typeLabel.fontSize = (float)OptionMenu.Instance.gameData.parcFontSize;
-        moneyHUDLabel.fontSize = (float)OptionMenu.Instance.gameData.parcFontSize;
-        visitorHUDLabel.fontSize = (float)OptionMenu.Instance.gameData.parcFontSize;
-        dateHUDLabel.fontSize = (float)OptionMenu.Instance.gameData.parcFontSize;
-        focusTypeLabel.fontSize = (float)OptionMenu.Instance.gameData.parcFontSize;
+        visitorBubbleText.fontSize = OptionMenu.Instance.gameData.parcFontSize-16; //smaller
+        decoPriceLabel.fontSize = OptionMenu.Instance.gameData.parcFontSize;
+        typeLabel.fontSize = OptionMenu.Instance.gameData.parcFontSize;
+        moneyHUDLabel.fontSize = OptionMenu.Instance.gameData.parcFontSize;
+        visitorHUDLabel.fontSize = OptionMenu.Instance.gameData.parcFontSize;
+        dateHUDLabel.fontSize = OptionMenu.Instance.gameData.parcFontSize;
+        focusTypeLabel.fontSize = OptionMenu.Instance.gameData.parcFontSize;
 
         int titleFontSize = OptionMenu.Instance.gameData.parcFontSize;
         if (titleFontSize < 64)
@@ -307,10 +307,10 @@ public class ParcUIManager : MonoBehaviour
         {
             titleFontSize = 72;
         }
-        unlockTitleLabel.fontSize = (float)titleFontSize;
-        decoNameLabel.fontSize = (float)titleFontSize;
-        nameLabel.fontSize = (float)titleFontSize;
-        focusNameLabel.fontSize = (float)titleFontSize;
+        unlockTitleLabel.fontSize = titleFontSize;
+        decoNameLabel.fontSize = titleFontSize;
+        nameLabel.fontSize = titleFontSize;
+        focusNameLabel.fontSize = titleFontSize;
 
         inAdvisorBubbleTransition = false;
 

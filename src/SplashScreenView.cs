@@ -48,19 +48,19 @@ public class SplashScreenView : UIView
             fullscreenToggle.sprite = unchecktoggle;
         }
 
-        for (int i = 0; i < (int)videoSylaRa.audioTrackCount; i++)
+        for (int i = 0; i < videoSylaRa.audioTrackCount; i++)
         {
             videoSylaRa.SetDirectAudioVolume((ushort)i, OptionMenu.Instance.gameData.musicVolume);
         }
 
-        for (int i = 0; i < (int)videoDalledor.audioTrackCount; i++)
+        for (int i = 0; i < videoDalledor.audioTrackCount; i++)
         {
             videoDalledor.SetDirectAudioVolume((ushort)i, OptionMenu.Instance.gameData.musicVolume);
         }
 
         //Selecting already available languages for video
         videoCNC[OptionMenu.Instance.gameData.language].gameObject.SetActive(true);
-        for (int i = 0; i < (int)videoCNC[OptionMenu.Instance.gameData.language].audioTrackCount; i++)
+        for (int i = 0; i < videoCNC[OptionMenu.Instance.gameData.language].audioTrackCount; i++)
         {
             videoCNC[OptionMenu.Instance.gameData.language].SetDirectAudioVolume((ushort)i, OptionMenu.Instance.gameData.musicVolume);
         }

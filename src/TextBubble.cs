@@ -126,7 +126,7 @@ public class TextBubble : MonoBehaviour
     // Animate the bubble to appear
     public void PlayAnim()
     {
-        if (base.gameObject == null) return;
+        if (gameObject == null) return;
 
         if (container)
         {
@@ -135,7 +135,7 @@ public class TextBubble : MonoBehaviour
 
         rectTransform.localScale = Vector3.zero;
         button.targetGraphic.enabled = true;
-        LeanTween.scale(base.gameObject, new Vector3(1f, 1f, 1f), appearAnimTime).setOnComplete(ShowText);
+        LeanTween.scale(gameObject, new Vector3(1f, 1f, 1f), appearAnimTime).setOnComplete(ShowText);
 
         compositeBubble.hasTail = hasTail;
         UpdateTailAngle();
@@ -321,7 +321,7 @@ public class TextBubble : MonoBehaviour
 
             if (isLastResort && !GameManager.Instance.inkManager.IsLastAvailableChoice(choiceID))
             {
-                LeanTween.scale(base.gameObject, Vector3.zero, animTime);
+                LeanTween.scale(gameObject, Vector3.zero, animTime);
 				button.navigation = new Navigation() { mode = Navigation.Mode.None };
 
 				if (!hasSpecialPosition)
@@ -338,7 +338,7 @@ public class TextBubble : MonoBehaviour
 
                 return;
 			}
-            LeanTween.scale(base.gameObject, Vector3.zero, animTime).setOnComplete(DeleteBubble);
+            LeanTween.scale(gameObject, Vector3.zero, animTime).setOnComplete(DeleteBubble);
 
             if (isChoice)
             {
