@@ -279,9 +279,7 @@ public class InkManager : MonoBehaviour
                     string previewGameplayParam = GetAdditionalParam(choice.text, "preview");
                     if (previewGameplayParam != "")
                     {
-                        var previewGameplayData = GetPreviewData(previewGameplayParam);
-                        string name = previewGameplayData.Item1;
-                        int id = previewGameplayData.Item2;
+                        var (name, id) = GetPreviewData(previewGameplayParam);
 
                         bubble.SetHoverPreview(name, id);
                     }
@@ -373,7 +371,7 @@ public class InkManager : MonoBehaviour
         }
         else
         {
-            text = string.Format(text, Localization_Manager.Get_Text(timgrade), Localization_Manager.Get_Text(augustingrade));;
+            text = string.Format(text, Localization_Manager.Get_Text(timgrade), Localization_Manager.Get_Text(augustingrade));
         }
 
         
@@ -930,8 +928,7 @@ public class InkManager : MonoBehaviour
     {
         Vector3 pos = Vector3.zero;
 
-        int id = 0;
-        id = int.Parse(param.Split("_")[1].Trim());
+        int id = int.Parse(param.Split("_")[1].Trim());
 
         if (id >= GameManager.Instance.currentSceneData.specialPositions.Length)
         {
@@ -1027,8 +1024,7 @@ public class InkManager : MonoBehaviour
             characterName = "<rotate=90>v</rotate> " + characterName;
         }
 
-        ref string currentHistory = ref OptionMenu.Instance.gameData.historyChapter[sceneID];
-        currentHistory += characterName + text;
+        OptionMenu.Instance.gameData.historyChapter[sceneID] += characterName + text;
 
         return;
     }

@@ -228,7 +228,7 @@ public class OptionMenu : MonoBehaviour
                 break;
             case OptionList.RESOLUTION:
                 var res = GetResolution(gameData.currentResolution);
-                text = res.Item1 + "x" + res.Item2;
+                text = res.x + "x" + res.y;
                 break;
             case OptionList.ALLOWDRAGDROP:
                 if(gameData.allowDragDrop)
@@ -449,7 +449,7 @@ public class OptionMenu : MonoBehaviour
     public void SetScreenResolution()
     {
         var res = GetResolution(gameData.currentResolution);
-        Screen.SetResolution(res.Item1,res.Item2, gameData.fullscreen);
+        Screen.SetResolution(res.x,res.y, gameData.fullscreen);
     }
     public void ToggleFullScreen()
     {
