@@ -253,23 +253,23 @@ public class JournalView : UIView
         chapterListScrollRect.verticalNormalizedPosition = 0;
         EnterView();
 
-        int colorSlot = 0;
+        int hoverID = 0;
         for (int i = 0; i < chapterList.Length; i++)
         {
             if (chapterList[i].gameObject.activeSelf)
             {
                 chapterList[i].GetComponent<UnderlineAnimation>().hoverSound =
-                    GameManager.Instance.UI.hoverSounds[colorSlot];
-                colorSlot++;
-                if (colorSlot >= GameManager.Instance.UI.hoverSounds.Length)
+                    GameManager.Instance.UI.hoverSounds[hoverID];
+                hoverID++;
+                if (hoverID >= GameManager.Instance.UI.hoverSounds.Length)
                 {
-                    colorSlot = 0;
+                    hoverID = 0;
                 }
             }
         }
 
         exitButton.GetComponent<UnderlineAnimation>().hoverSound =
-                GameManager.Instance.UI.hoverSounds[colorSlot];
+                GameManager.Instance.UI.hoverSounds[hoverID];
     }
 
     public void Close()

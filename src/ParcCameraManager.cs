@@ -125,12 +125,12 @@ public class ParcCameraManager : MonoBehaviour
                 if (isDragging)
                 {
                     difference = GetMousePosition() - this.transform.position;
-                    Vector3 targetPosition = origin - difference;
+                    Vector3 dragPosition = origin - difference;
 
                     //prevent small player clic to produce acidental map drag
-                    if (Vector3.Distance(tmpPosition, targetPosition) > 0.1f)
+                    if (Vector3.Distance(tmpPosition, dragPosition) > 0.1f)
                     {
-                        tmpPosition = targetPosition;
+                        tmpPosition = dragPosition;
                         canClick = false;
                     }
                 }

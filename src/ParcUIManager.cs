@@ -516,10 +516,10 @@ public class ParcUIManager : MonoBehaviour
     {
         int wantedAttractionID = ParcManager.Instance.attractionsAvailable[ParcManager.Instance.currentChoice].sceneID;
 
-        SceneData saveScenesData = GameManager.Instance.GetSceneWithID(wantedAttractionID);
+        SceneData wantedSceneData = GameManager.Instance.GetSceneWithID(wantedAttractionID);
 
         //OPEN UI POPUP WITH TRIGGER WARNING
-        GameManager.Instance.UI.OpenWarningMenu(saveScenesData.nameKey, saveScenesData.triggerWarningKey, saveScenesData.triggerWarningExtendedKey, CloseTriggerWarningUI);
+        GameManager.Instance.UI.OpenWarningMenu(wantedSceneData.nameKey, wantedSceneData.triggerWarningKey, wantedSceneData.triggerWarningExtendedKey, CloseTriggerWarningUI);
         buildUI.gameObject.SetActive(false);
         HUD.gameObject.SetActive(false);
 
@@ -1484,10 +1484,10 @@ public class ParcUIManager : MonoBehaviour
 
         if (owner != null)
         {
-            InteractiveObject interacty = owner.GetComponent<InteractiveObject>();
-            if (interacty != null)
+            InteractiveObject interactiveObject = owner.GetComponent<InteractiveObject>();
+            if (interactiveObject != null)
             {
-                interacty.DeleteDebris(false);
+                interactiveObject.DeleteDebris(false);
             }
         }
     }
