@@ -391,25 +391,25 @@ public class OptionMenu : MonoBehaviour
 
     public void ChangeLang()
     {
-        if(gameData.language==0)
+        if(gameData.language==(int)LANGUAGE.EN)
         {
-            gameData.language = 1;
+            gameData.language = (int)LANGUAGE.FR;
         }
-        else if (gameData.language==1)
+        else if (gameData.language==(int)LANGUAGE.FR)
         {
-            gameData.language=2;
+            gameData.language=(int)LANGUAGE.DE;
         }
-        else if (gameData.language==2)
+        else if (gameData.language==(int)LANGUAGE.DE)
         {
-            gameData.language=3;
+            gameData.language=(int)LANGUAGE.ES;
         }
-        else if(gameData.language==3)
+        else if(gameData.language==(int)LANGUAGE.ES)
         {
-            gameData.language = 4;
+            gameData.language = (int)LANGUAGE.PT;
         }
-        else if (gameData.language == 4)
+        else if (gameData.language == (int)LANGUAGE.PT)
         {
-            gameData.language =0;
+            gameData.language =(int)LANGUAGE.EN;
         }
     }
 

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Video;
+using Wednesday.Localization;
 
 public class SplashScreenView : UIView
 {
@@ -210,7 +211,7 @@ public class SplashScreenView : UIView
 
     public void SetFrench()
     {
-        OptionMenu.Instance.gameData.language = 1;
+        OptionMenu.Instance.gameData.language = (int)LANGUAGE.FR;
         OptionMenu.Instance.ChangeOptionFromOutside();
         BeforeNextPanel();
         AudioManager.Instance.PlaySound(GameManager.Instance.UI.clicSFX);
@@ -218,7 +219,7 @@ public class SplashScreenView : UIView
 
     public void SetEnglish()
     {
-        OptionMenu.Instance.gameData.language = 0;
+        OptionMenu.Instance.gameData.language = (int)LANGUAGE.EN;
         OptionMenu.Instance.ChangeOptionFromOutside();
         BeforeNextPanel();
         AudioManager.Instance.PlaySound(GameManager.Instance.UI.clicSFX);
@@ -226,7 +227,7 @@ public class SplashScreenView : UIView
 
     public void SetGerman()
     {
-        OptionMenu.Instance.gameData.language = 2;
+        OptionMenu.Instance.gameData.language = (int)LANGUAGE.DE;
         OptionMenu.Instance.ChangeOptionFromOutside();
         BeforeNextPanel();
         AudioManager.Instance.PlaySound(GameManager.Instance.UI.clicSFX);
@@ -234,7 +235,7 @@ public class SplashScreenView : UIView
 
     public void SetSpanish()
     {
-        OptionMenu.Instance.gameData.language = 3;
+        OptionMenu.Instance.gameData.language = (int)LANGUAGE.ES;
         OptionMenu.Instance.ChangeOptionFromOutside();
         BeforeNextPanel();
         AudioManager.Instance.PlaySound(GameManager.Instance.UI.clicSFX);
@@ -242,7 +243,7 @@ public class SplashScreenView : UIView
 
     public void SetPortuguese()
     {
-        OptionMenu.Instance.gameData.language = 4;
+        OptionMenu.Instance.gameData.language = (int)LANGUAGE.PT;
         OptionMenu.Instance.ChangeOptionFromOutside();
         BeforeNextPanel();
         AudioManager.Instance.PlaySound(GameManager.Instance.UI.clicSFX);
